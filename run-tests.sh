@@ -1,0 +1,9 @@
+#!/usr/bin/env bash
+# Builds BRIRIBEX and runs all its tests under Mono and Xvfb, with HOME in a fresh temporary folder.
+set -e
+cd "$(dirname "$0")"
+dotnet build BRIRIBEX.sln -v q -nologo
+packages="${NUGET_PACKAGES:-$HOME/.nuget/packages}"
+export HOME="$(mktemp -d)"
+xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" \
+  tests/bin/Debug/net48/BRIRIBEX.Tests.dll -noshadow "$@"

@@ -1,0 +1,7 @@
+public enum ToastType
+{
+    Information,
+    Success,
+    Warning,
+    Error
+}
