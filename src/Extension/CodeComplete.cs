@@ -54,7 +54,7 @@ public class RichTextBoxCodeCompleteExtension
 
                 case Keys.Enter:
                     _codeCompletePopupForm.InsertSelectedSuggestion();
-                    e.Handled = true;
+                    e.SuppressKeyPress = true;
                     break;
 
                 case Keys.Escape:

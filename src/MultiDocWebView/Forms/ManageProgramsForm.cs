@@ -155,7 +155,6 @@ namespace MultiDocWebView.UI.Forms
             {
                 var item = new ListViewItem(program.Name);
                 item.SubItems.Add(program.Code);
-                item.SubItems.Add(program.Library);
                 item.SubItems.Add(program.TagName ?? string.Empty);
                 item.Tag = program;
                 this.lvPrograms.Items.Add(item);

@@ -22,6 +22,7 @@ namespace MultiDocWebView
         public ProgramContent(ProgramModel programModel = null, ProgramPersistData persistData = null)
         {
             InitializeComponent();
+            new RichTextBoxCodeCompleteExtension(richTextBoxCode);
             TabText = "Program";
             if (programModel != null)
             {
@@ -171,13 +172,15 @@ namespace MultiDocWebView
         private void stylishButtonSave_Click(object sender, EventArgs e)
         {
             var data = GetData();
-            GlobalVariable.SaveProgram(new ProgramModel
+            var program = new ProgramModel
             {
                 Name = data.Name == "Program" ? "" : data.Name,
                 Code = data.Code,
                 Library = data.Library,
                 TagName = string.Empty
-            });
+            };
+            GlobalVariable.SaveProgram(program);
+            TabText = program.Name;
 
             var main = this.DockPanel.Parent as MainForm;
             main.BuildProgramMenu();
