@@ -1204,8 +1204,8 @@ public class ChatPromptContent : ToolWindow
                 sendModel.Description = SelectedSendModel.Description;
                 sendModel.TriggerEvent = new List<SendEvent>()
                 {
-                    new SendEvent() {Delay = 0, EventName = "ChatSent", FilePath = @"CustomScripts\2.New Chat"},
-                    new SendEvent() {Delay = 2, EventName = "NavigationCompleted", FilePath = @"CustomScripts\1.Send All"}
+                    new SendEvent() {Delay = 0, EventName = "ChatSent", FilePath = Path.Combine("CustomScripts", "2.New Chat")},
+                    new SendEvent() {Delay = 2, EventName = "NavigationCompleted", FilePath = Path.Combine("CustomScripts", "1.Send All")}
                 };
                 if (await ProcessChatTriggerAsync(sendModel, channelSwitchCheckBox.Checked, chatText,
                         openForms, token))
@@ -1226,9 +1226,9 @@ public class ChatPromptContent : ToolWindow
                 sendModel.Description = SelectedSendModel.Description;
                 sendModel.TriggerEvent = new List<SendEvent>()
                 {
-                    new SendEvent() {Delay = 0, EventName = "ChatSent", FilePath = @"CustomScripts\2.New Chat"},
-                    new SendEvent() {Delay = 2, EventName = "NavigationCompleted", FilePath = @"CustomScripts\1.Send All"},
-                    new SendEvent() {Delay = 5, EventName = "NavigationCompleted", FilePath = @"CustomScripts\3.Toggle Chat"}
+                    new SendEvent() {Delay = 0, EventName = "ChatSent", FilePath = Path.Combine("CustomScripts", "2.New Chat")},
+                    new SendEvent() {Delay = 2, EventName = "NavigationCompleted", FilePath = Path.Combine("CustomScripts", "1.Send All")},
+                    new SendEvent() {Delay = 5, EventName = "NavigationCompleted", FilePath = Path.Combine("CustomScripts", "3.Toggle Chat")}
                 };
                 if (await ProcessChatTriggerAsync(sendModel, channelSwitchCheckBox.Checked, chatText,
                         openForms, token))

@@ -113,9 +113,9 @@ namespace MultiDocWebView.UI.Components.SplitEditor
         /// <summary>
         /// Creates a new editor control with default settings
         /// </summary>
-        private PlainTextRichTextBox2 CreateNewEditor()
+        private PlainTextRichTextBox CreateNewEditor()
         {
-            var editor = new PlainTextRichTextBox2
+            var editor = new PlainTextRichTextBox
             {
                 Dock = DockStyle.Fill,
                 BorderStyle = BorderStyle.FixedSingle,
@@ -133,7 +133,7 @@ namespace MultiDocWebView.UI.Components.SplitEditor
         /// <param name="controlToSplit">The control to split</param>
         /// <param name="orientation">Orientation of the split</param>
         /// <param name="placeOriginalInPanel1">If true, original goes in Panel1, new control in Panel2</param>
-        private void SplitControl(PlainTextRichTextBox2 controlToSplit, Orientation orientation, bool placeOriginalInPanel1)
+        private void SplitControl(PlainTextRichTextBox controlToSplit, Orientation orientation, bool placeOriginalInPanel1)
         {
             if (controlToSplit == null || controlToSplit.Parent == null)
                 return;
@@ -203,7 +203,7 @@ namespace MultiDocWebView.UI.Components.SplitEditor
         /// Closes an editor panel and merges its content into the adjacent panel
         /// </summary>
         /// <param name="controlToClose">The control to close</param>
-        private void CloseEditorPanel(PlainTextRichTextBox2 controlToClose)
+        private void CloseEditorPanel(PlainTextRichTextBox controlToClose)
         {
             if (controlToClose == null || controlToClose.Parent == null)
                 return;
@@ -256,7 +256,7 @@ namespace MultiDocWebView.UI.Components.SplitEditor
 
             foreach (Control c in parent.Controls)
             {
-                if (c is PlainTextRichTextBox2)
+                if (c is PlainTextRichTextBox)
                 {
                     count++;
                 }
@@ -272,7 +272,7 @@ namespace MultiDocWebView.UI.Components.SplitEditor
         /// <summary>
         /// Gets the source RichTextBox from the context menu's source control
         /// </summary>
-        private PlainTextRichTextBox2 GetSourceRichTextBox(object sender)
+        private PlainTextRichTextBox GetSourceRichTextBox(object sender)
         {
             // The sender is the menu item, get the owner control
             var menuItem = sender as ToolStripMenuItem;
@@ -282,7 +282,7 @@ namespace MultiDocWebView.UI.Components.SplitEditor
                 if (owner != null)
                 {
                     // The source control is where the context menu was invoked
-                    return owner.SourceControl as PlainTextRichTextBox2;
+                    return owner.SourceControl as PlainTextRichTextBox;
                 }
             }
             return null;

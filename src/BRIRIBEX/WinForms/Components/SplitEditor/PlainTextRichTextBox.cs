@@ -4,11 +4,11 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-namespace MultiDocWebView.UI.Components.SplitEditor
+namespace MultiDocWebView.UI.Components
 {
     [DesignTimeVisible(true)]
     [ToolboxItem(true)]
-    public class PlainTextRichTextBox2 : RichTextBox
+    public class PlainTextRichTextBox : RichTextBox
     {
         private const int WM_PASTE = 0x302;
         private const int EM_GETOLEINTERFACE = 0x43C;
@@ -16,7 +16,7 @@ namespace MultiDocWebView.UI.Components.SplitEditor
         #region WM_PASTE Handling
 
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        static extern nint SendMessage(HandleRef hWnd, int msg, nint wParam, [MarshalAs(UnmanagedType.Interface)] ref ITextServices lParam);
+        static extern nint SendMessage(HandleRef hWnd, int msg, nint wParam, [MarshalAs(UnmanagedType.Interface)] out ITextServices lParam);
 
         [ComImport]
         [Guid("8d33f740-cf58-11ce-a89d-00aa006cadc5")]
@@ -32,7 +32,7 @@ namespace MultiDocWebView.UI.Components.SplitEditor
             ALLOWBEEP = 0x0800,
         }
         #endregion
-        public PlainTextRichTextBox2()
+        public PlainTextRichTextBox()
         {
             this.Font = new Font("Segoe UI", 10);
             this.BackColor = Color.Wheat;
@@ -51,6 +51,9 @@ namespace MultiDocWebView.UI.Components.SplitEditor
         public event EventHandler CtrlKPressed;
         public event EventHandler CtrlNPressed;
         public event EventHandler CtrlMPressed;
+
+        // Asked first on a paste: true means it took the clipboard (e.g. files or an image) and the text is not pasted
+        public Func<bool> AttachmentPasteHandler { get; set; }
         #endregion
 
         /// <summary>
@@ -115,6 +118,12 @@ namespace MultiDocWebView.UI.Components.SplitEditor
                 return true;  // Event handled, stops system beep
             }
 
+            // Ctrl + V: the attachment handler is asked first (Mono sends no WM_PASTE for a key paste)
+            if (keyData == (Keys.V | Keys.Control) && AttachmentPasteHandler != null && AttachmentPasteHandler())
+            {
+                return true;
+            }
+
             // Everything else goes to default handling
             return base.ProcessCmdKey(ref msg, keyData);
         }
@@ -141,6 +150,10 @@ namespace MultiDocWebView.UI.Components.SplitEditor
         {
             if (m.Msg == WM_PASTE)
             {
+                if (AttachmentPasteHandler != null && AttachmentPasteHandler())
+                {
+                    return;
+                }
                 if (Clipboard.ContainsText())
                 {
                     SelectedText = Clipboard.GetText();
@@ -167,7 +180,7 @@ namespace MultiDocWebView.UI.Components.SplitEditor
         {
             ITextServices ts = null;
 
-            nint result = SendMessage(new HandleRef(rtb, rtb.Handle), EM_GETOLEINTERFACE, IntPtr.Zero, ref ts);
+            nint result = SendMessage(new HandleRef(rtb, rtb.Handle), EM_GETOLEINTERFACE, IntPtr.Zero, out ts);
             ts.OnTxPropertyBitsChange(TXTBIT.ALLOWBEEP, beepOn ? -1 : 0);
 
             // Don't forget to release the COM object
