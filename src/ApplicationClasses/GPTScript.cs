@@ -2,7 +2,7 @@ using ApplicationClasses;
 using MultiDocWebView.ApplicationClasses.GPT;
 using System.Collections.Generic;
 
-namespace ApplicationClasses.GPT {
+namespace MultiDocWebView.ApplicationClasses.GPT {
 
     public static class GPTChatScript {
 

@@ -1,7 +1,6 @@
 using ApplicationClasses;
 using MultiDocWebView.ApplicationClasses;
 using MultiDocWebView.ApplicationClasses.GPT;
-using MultiDocWebView.ApplicationClasses.Timer;
 using MultiDocWebView.ApplicationClasses.WebContentClasses;
 using MultiDocWebView.EventProcessing;
 using MultiDocWebView.UI.BookmarkForms;
@@ -24,7 +23,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
-using MultiDocWebView.ApplicationClasses.SendAndNewTabClasses;
 
 namespace MultiDocWebView
 {
