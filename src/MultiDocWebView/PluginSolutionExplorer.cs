@@ -22,7 +22,7 @@ namespace MultiDocWebView
         private object _updateLock = new object();
         private bool _isUpdating;
         private HashSet<string> _expandedPaths;
-        string codeString =
+        internal static string codeString =
             "using PluginInterface;\r\n" +
             "using MultiDocWebView;\r\n" +
             "using System;\r\n" +
