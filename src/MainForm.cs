@@ -23,6 +23,11 @@ namespace MultiDocWebView
                 GlobalVariable.InitializeConfigurationModel();
 
             FullScreenHelper.RegisterKeyHandler(dockPanel);
+            InitializeWebMenu();
+            InitializeChatPromptMenu();
+            InitializeProgramMenu();
+            InitializeApiMenu();
+            InitializeConsoleMenu();
         }
 
         internal void alwaysOnTopToolStripMenuItem_Click(object sender, EventArgs e)
