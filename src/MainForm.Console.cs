@@ -54,14 +54,19 @@ namespace MultiDocWebView
             }
         }
 
-        private void ShowPluginSolutionExplorer()
+        private PluginSolutionExplorer GetPluginSolutionExplorer()
         {
             if (_pluginSolutionExplorer == null || _pluginSolutionExplorer.IsDisposed)
             {
                 Directory.CreateDirectory(GlobalVariable.CustomScriptDir);
                 _pluginSolutionExplorer = new PluginSolutionExplorer(GlobalVariable.CustomScriptDir);
             }
-            _pluginSolutionExplorer.Show(dockPanel);
+            return _pluginSolutionExplorer;
+        }
+
+        private void ShowPluginSolutionExplorer()
+        {
+            GetPluginSolutionExplorer().Show(dockPanel);
         }
 
         private void InitializeConsoleMenu()

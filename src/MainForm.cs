@@ -28,6 +28,7 @@ namespace MultiDocWebView
             InitializeProgramMenu();
             InitializeApiMenu();
             InitializeConsoleMenu();
+            InitializeLayoutMenu();
         }
 
         internal void alwaysOnTopToolStripMenuItem_Click(object sender, EventArgs e)

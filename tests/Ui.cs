@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -13,6 +14,8 @@ namespace BRIRIBEX.Tests
     internal static class Ui
     {
         private static readonly Control Marshal;
+        private static readonly System.IO.TextWriter StandardOut = Console.Out;
+        private static readonly string StartDirectory = Environment.CurrentDirectory;
 
         static Ui()
         {
@@ -37,8 +40,25 @@ namespace BRIRIBEX.Tests
             Exception failure = null;
             Marshal.Invoke((Action)(() =>
             {
+                // Each test starts from no saved layout, whatever an earlier test's MainForm kept on closing
+                System.IO.File.Delete(ApplicationClasses.GlobalVariable.BRIRIBEXStateFile);
                 try { body(); }
                 catch (Exception ex) { failure = ex; }
+                finally
+                {
+                    // What a test leaves open goes now, while the display is still there
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                        form.Dispose();
+                    GC.Collect();
+                    GC.WaitForPendingFinalizers();
+                    // A console tab takes Console.Out over; the runner needs it back
+                    Console.SetOut(StandardOut);
+                    // and its trace listener and working folder
+                    foreach (var listener in System.Diagnostics.Trace.Listeners.Cast<System.Diagnostics.TraceListener>()
+                                 .Where(l => l.GetType().DeclaringType?.Name == "ConsoleContent").ToList())
+                        System.Diagnostics.Trace.Listeners.Remove(listener);
+                    Environment.CurrentDirectory = StartDirectory;
+                }
             }));
             if (failure != null)
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
