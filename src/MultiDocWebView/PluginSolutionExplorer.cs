@@ -19,6 +19,7 @@ namespace MultiDocWebView
         private FileSystemWatcher _fileSystemWatcher;
         private Dictionary<string, TreeNode> _nodeCache;
         private System.Threading.Timer _updateTimer;
+        private Action _pendingUpdates;
         private object _updateLock = new object();
         private bool _isUpdating;
         private HashSet<string> _expandedPaths;
@@ -119,9 +120,12 @@ namespace MultiDocWebView
         {
             lock (_updateLock)
             {
+                _pendingUpdates += action;
                 _updateTimer?.Dispose();
                 _updateTimer = new System.Threading.Timer(_ =>
                 {
+                    lock (_updateLock) { action = _pendingUpdates; _pendingUpdates = null; }
+                    if (action == null) return;
                     if (this.InvokeRequired)
                     {
                         try { this.Invoke(action); }

@@ -109,7 +109,14 @@ namespace WeifenLuo.WinFormsUI.Docking
             Pane.ActiveContent = Content;
             DockPanel.SetActiveContent(Content);
             if (Pane.FloatWindow != null && Pane.FloatWindow.Visible) Pane.FloatWindow.Activate();
-            if (Form.IsHandleCreated && !Form.ContainsFocus) Form.Focus();
+            if (Form.IsHandleCreated && !Form.ContainsFocus)
+            {
+                // As on Windows, a form that gets the focus hands it on to its active control (else its first one):
+                // Mono's Form.Focus() keeps it on the form itself, so typing would go nowhere.
+                Form.Focus();
+                if (Form.ActiveControl != null) Form.ActiveControl.Focus();
+                else Form.SelectNextControl(null, true, true, true, false);
+            }
         }
 
         /// <summary>Floats the content alone in a float window with these bounds.</summary>

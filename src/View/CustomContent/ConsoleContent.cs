@@ -1191,7 +1191,7 @@ namespace MultiDocWebView
                 Dictionary<string, string> inputData = new Dictionary<string, string>();
 
                 CancellationToken cancellationToken = CancellationToken.None;
-                await CompileAndRunPlugin(programCode, inputData, cancellationToken);
+                lastExitCode = (await CompileAndRunPlugin(programCode, inputData, cancellationToken)).ExitCode;
             });
         }
 
