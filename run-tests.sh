@@ -8,6 +8,8 @@ export HOME="$(mktemp -d)"
 # No sound card here: message boxes' system sounds go to ALSA's null device
 printf 'pcm.!default { type null }\n' > "$HOME/.asoundrc"
 log="$HOME/xunit.log"
+# The stand-ins for the Windows programs the console starts (explorer.exe, code, where); they log to BRIRIBEX_STUB_LOG
+export PATH="$PWD/stubs/bin:$PATH" BRIRIBEX_STUB_LOG="$HOME/stub-calls.log"
 xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" \
   tests/bin/Debug/net48/BRIRIBEX.Tests.dll -noshadow -appdomains denied "$@" > "$log" 2>&1 &
 runner=$!
