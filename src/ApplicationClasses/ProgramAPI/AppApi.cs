@@ -49,7 +49,7 @@ namespace MultiDocWebView.ApplicationClasses.ProgramAPI
         public bool SendAll(string text)
         {
             // Find all open WebContent forms
-            var webContentForms = Application.OpenForms.OfType<WebContent>();
+            var webContentForms = Application.OpenForms.OfType<WebContent>().Where(w => w.IsChatChecked);
 
             if (webContentForms == null)
                 return false;
@@ -73,7 +73,7 @@ namespace MultiDocWebView.ApplicationClasses.ProgramAPI
                 foreach (var script in scripts)
                 {
                     // Replace placeholder with escaped text
-                    string processedScript = script.Script.Replace("^Text^", escapedText);
+                    string processedScript = script.Script.Replace("^TEXT^", escapedText);
 
                     // Execute the script on the WebView2
                     _ = webView.CoreWebView2.ExecuteScriptAsync($@"(function() {{{processedScript}}})();");

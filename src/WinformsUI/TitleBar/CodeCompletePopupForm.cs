@@ -16,6 +16,7 @@ namespace WinformsUI.TitleBar
     {
         private const int WS_EX_TOOLWINDOW = 0x00000080;
         private const int WS_EX_NOACTIVATE = 0x08000000;
+        private const int WS_POPUP = unchecked((int)0x80000000);
 
         private static readonly string[] Keywords = SyntaxFacts.GetKeywordKinds()
             .Concat(SyntaxFacts.GetContextualKeywordKinds())
@@ -62,6 +63,7 @@ namespace WinformsUI.TitleBar
             get
             {
                 var cp = base.CreateParams;
+                cp.Style |= WS_POPUP;
                 cp.ExStyle |= WS_EX_TOOLWINDOW | WS_EX_NOACTIVATE;
                 return cp;
             }

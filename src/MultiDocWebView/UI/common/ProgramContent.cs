@@ -177,7 +177,7 @@ namespace MultiDocWebView
                 Name = data.Name == "Program" ? "" : data.Name,
                 Code = data.Code,
                 Library = data.Library,
-                TagName = string.Empty
+                TagName = GlobalVariable.LoadPrograms()?.FirstOrDefault(p => p.Name.Equals(data.Name, StringComparison.OrdinalIgnoreCase))?.TagName ?? string.Empty
             };
             GlobalVariable.SaveProgram(program);
             TabText = program.Name;
