@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ApplicationClasses;
+using MultiDocWebView;
 using MultiDocWebView.UI.ChatPromptForms;
 using MultiDocWebView.UI.Components;
 using MultiDocWebView.UI.Forms;
@@ -133,6 +134,148 @@ namespace BRIRIBEX.Tests
                 Assert.Equal(DialogResult.OK, form.DialogResult);
                 Assert.Equal(("Review", "Write a reply", "Mail"),
                     (form.ChatPrompt.Name, form.ChatPrompt.Prompt, form.ChatPrompt.TagName));
+            });
+        }
+
+        // ---- the panel and web tabs as MainForm makes them ----
+
+        /// <summary>Until the update issue installs them, the three send scripts are copied into CustomScriptDir.</summary>
+        private static void InstallScripts()
+        {
+            var from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CustomScripts");
+            foreach (var file in Directory.GetFiles(from, "*.js", SearchOption.AllDirectories))
+            {
+                var to = Path.Combine(GlobalVariable.CustomScriptDir, file.Substring(from.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to, true);
+            }
+        }
+
+        private static MainForm StartMainForm()
+        {
+            InstallScripts();
+            var form = new MainForm();
+            form.Show();
+            return form;
+        }
+
+        /// <summary>A web tab from File › New Tab, loaded, with its CHAT toggle and channel set.</summary>
+        private static WebContent WebTab(MainForm form, bool chatOn = true, bool channel2 = false)
+        {
+            var tab = form.CreateWebContent(null, null);
+            Assert.True(Ui.WaitUntil(() => tab.WebView2.CoreWebView2?.Source.StartsWith("http") == true));
+            Find<CheckBox>(tab, "chatToggleButton").Checked = chatOn;
+            Find<CheckBox>(tab, "channelSwitchCheckBox").Checked = channel2;
+            Ui.WaitUntil(() => false, 100);
+            lock (tab.WebView2.CoreWebView2.ExecutedScripts) tab.WebView2.CoreWebView2.ExecutedScripts.Clear();
+            return tab;
+        }
+
+        private static ChatPromptContent ChatPrompt(MainForm form)
+        {
+            form.CreateChatPromptContent(null, null);
+            return form.DockPanel.Contents.OfType<ChatPromptContent>().Last();
+        }
+
+        private static List<string> Scripts(WebContent tab)
+        {
+            var scripts = tab.WebView2.CoreWebView2.ExecutedScripts;
+            lock (scripts) return scripts.ToList();
+        }
+
+        /// <summary>A key pressed in the box (its ProcessCmdKey, where the box handles its Ctrl keys).</summary>
+        private static void Press(PlainTextRichTextBox box, Keys keys)
+        {
+            var msg = Message.Create(box.Handle, 0x100, (IntPtr)(int)(keys & Keys.KeyCode), IntPtr.Zero);
+            var args = new object[] { msg, keys };
+            typeof(PlainTextRichTextBox).GetMethod("ProcessCmdKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(box, args);
+        }
+
+        private static void Click(Control parent, string name) => Find<Button>(parent, name).PerformClick();
+
+        /// <summary>Runs the action and answers the modal DarkMessageBox it opens with OK; returns its text.</summary>
+        private static string AnswerMessageBox(Action action)
+        {
+            string text = null;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var box = Application.OpenForms.OfType<DarkMessageBox>().FirstOrDefault();
+                if (box == null) return;
+                timer.Stop();
+                text = string.Join(" ", box.Controls.OfType<Label>().Select(l => l.Text));
+                box.DialogResult = DialogResult.OK;
+            };
+            timer.Start();
+            action();
+            Assert.True(Ui.WaitUntil(() => text != null));
+            timer.Dispose();
+            return text;
+        }
+
+        private const string SendScriptOf = "const text = ";
+        private const string NewChatScript = "window.location.assign";
+        private const string ToggleScript = "sidebar";
+
+        [Fact]
+        public void SendAllRunsTheSendScriptInTheChatOnTabsOfTheChannelOnly()
+        {
+            Ui.Run(() =>
+            {
+                using var form = StartMainForm();
+                var one = WebTab(form);
+                var two = WebTab(form);
+                var channel2 = WebTab(form, channel2: true);
+                var chatOff = WebTab(form, chatOn: false);
+                var prompt = ChatPrompt(form);
+                var box = Find<PlainTextRichTextBox>(prompt, "richTextBoxChat");
+
+                string message = AnswerMessageBox(() => Click(prompt, "stylishButtonSendAll"));
+                Assert.Contains("Please ensure send content is not empty", message);
+
+                box.Text = "Say \"hi\"\nit's me";
+                Press(box, Keys.Control | Keys.Enter);
+                Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 1 && Scripts(two).Count == 1));
+                Assert.Contains("const text = \"Say \\\"hi\\\"\\nit\\'s me\";", Scripts(one)[0]);
+                Assert.Equal(Scripts(one), Scripts(two));
+                Assert.Empty(Scripts(channel2));
+                Assert.Empty(Scripts(chatOff));
+                Assert.Equal("Say \"hi\"\nit's me", box.Text);
+
+                // With CLEAR ON the box is emptied after the send
+                Find<CheckBox>(prompt, "stylishToggleButtonToggleClear").Checked = true;
+                Click(prompt, "stylishButtonSendAll");
+                Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 2));
+                Assert.Equal("", box.Text);
+            });
+        }
+
+        [Theory]
+        [InlineData("Send All 1", false)]
+        [InlineData("Send All 2", true)]
+        public void SendModesStartANewChatThenSendWhenThePageHasLoaded(string send, bool toggles)
+        {
+            Ui.Run(() =>
+            {
+                using var form = StartMainForm();
+                GlobalVariable.UserData.DefaultSend = send;
+                var one = WebTab(form);
+                var channel2 = WebTab(form, channel2: true);
+                var prompt = ChatPrompt(form);
+                Assert.Equal(send, Find<Button>(prompt, "stylishButtonSendAll").Text);
+                Find<PlainTextRichTextBox>(prompt, "richTextBoxChat").Text = "fresh";
+                Click(prompt, "stylishButtonSendAll");
+
+                Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 1));
+                Assert.Contains(NewChatScript, Scripts(one)[0]);
+                // The new chat's page loads: the send (and the toggle) follow on NavigationCompleted
+                one.WebView2.CoreWebView2.Reload();
+                Assert.True(Ui.WaitUntil(() => Scripts(one).Count == (toggles ? 3 : 2), 12000));
+                Assert.Contains("const text = \"fresh\";", Scripts(one)[1]);
+                if (toggles) Assert.Contains(ToggleScript, Scripts(one)[2]);
+                Assert.Empty(Scripts(channel2));
+                GlobalVariable.UserData.DefaultSend = null;
             });
         }
     }
