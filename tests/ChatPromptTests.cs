@@ -9,6 +9,7 @@ using MultiDocWebView.UI.ChatPromptForms;
 using MultiDocWebView.UI.Components;
 using MultiDocWebView.UI.Forms;
 using MultiDocWebView.UI.InstructionForms;
+using Microsoft.Web.WebView2.WinForms;
 using MultiDocWebView.UI.SendForms;
 using Xunit;
 
@@ -214,7 +215,24 @@ namespace BRIRIBEX.Tests
             return text;
         }
 
-        private const string SendScriptOf = "const text = ";
+        /// <summary>When a visible form of type T opens (also inside a modal loop), runs the action on it once.</summary>
+        private static void WhenShown<T>(Action<T> action) where T : Form
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var open = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (open == null) return;
+                timer.Stop();
+                timer.Dispose();
+                action(open);
+            };
+            timer.Start();
+        }
+
+        private static ToolStripMenuItem MenuItem(ToolStripItemCollection items, string text) =>
+            items.OfType<ToolStripMenuItem>().Single(i => i.Text == text);
+
         private const string NewChatScript = "window.location.assign";
         private const string ToggleScript = "sidebar";
 
@@ -234,14 +252,14 @@ namespace BRIRIBEX.Tests
                 string message = AnswerMessageBox(() => Click(prompt, "stylishButtonSendAll"));
                 Assert.Contains("Please ensure send content is not empty", message);
 
-                box.Text = "Say \"hi\"\nit's me";
+                box.Text = "Say \"hi\"\nit's é";
                 Press(box, Keys.Control | Keys.Enter);
                 Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 1 && Scripts(two).Count == 1));
-                Assert.Contains("const text = \"Say \\\"hi\\\"\\nit\\'s me\";", Scripts(one)[0]);
+                Assert.Contains("const text = \"Say \\\"hi\\\"\\nit\\'s \\u00E9\";", Scripts(one)[0]);
                 Assert.Equal(Scripts(one), Scripts(two));
                 Assert.Empty(Scripts(channel2));
                 Assert.Empty(Scripts(chatOff));
-                Assert.Equal("Say \"hi\"\nit's me", box.Text);
+                Assert.Equal("Say \"hi\"\nit's é", box.Text);
 
                 // With CLEAR ON the box is emptied after the send
                 Find<CheckBox>(prompt, "stylishToggleButtonToggleClear").Checked = true;
@@ -276,6 +294,295 @@ namespace BRIRIBEX.Tests
                 if (toggles) Assert.Contains(ToggleScript, Scripts(one)[2]);
                 Assert.Empty(Scripts(channel2));
                 GlobalVariable.UserData.DefaultSend = null;
+            });
+        }
+
+        [Fact]
+        public void NewAndMinimizeRunInTheMatchingWebTabsAndApiChatTabs()
+        {
+            using var server = new ApiTests.ApiListener(request =>
+                (200, "{\"choices\":[{\"message\":{\"role\":\"assistant\",\"content\":\"ok\"}}]}"));
+            Ui.Run(() =>
+            {
+                using var form = StartMainForm();
+                var one = WebTab(form);
+                var channel2 = WebTab(form, channel2: true);
+                var api = form.CreateChatAPIContent(ApiTests.Configuration("Local", "OpenAI", server.Url + "openai/v1/chat/completions", "good"));
+                var api2 = form.CreateChatAPIContent(ApiTests.Configuration("Local 2", "OpenAI", server.Url + "openai/v1/chat/completions", "good"));
+                Find<CheckBox>(api2, "channelSwitchCheckBox").Checked = true;
+                var prompt = ChatPrompt(form);
+                var box = Find<PlainTextRichTextBox>(prompt, "richTextBoxChat");
+
+                void Ask(ChatAPIContent tab, string text)
+                {
+                    int before = server.Requests.Count;
+                    tab.Activate();
+                    Assert.True(Ui.WaitUntil(() => Find<Panel>(tab, "panelWebView").Controls.OfType<WebView2>().Single().CoreWebView2 != null));
+                    Find<TextBox>(tab, "textBoxPrompt").Text = text;
+                    Find<Button>(tab, "buttonSend").PerformClick();
+                    Assert.True(Ui.WaitUntil(() => server.Requests.Count == before + 1), "no request for " + text);
+                }
+                Ask(api, "one");
+                Ask(api2, "one");
+
+                Press(box, Keys.Control | Keys.N);
+                Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 1));
+                Assert.Contains(NewChatScript, Scripts(one)[0]);
+                // New starts a new conversation in the API chat tab of the channel only
+                Ask(api, "two");
+                Assert.Single(server.Requests.Last().Body["messages"]);
+                Ask(api2, "two");
+                Assert.Equal(3, server.Requests.Last().Body["messages"].Count());
+
+                Press(box, Keys.Control | Keys.M);
+                Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 2));
+                Assert.Contains(ToggleScript, Scripts(one)[1]);
+                Assert.False(api.BottomPanelVisible);
+                Assert.True(api2.BottomPanelVisible);
+                Assert.Empty(Scripts(channel2));
+            });
+        }
+
+        [Fact]
+        public void ZoomButtonsChangeTheMatchingTabsZoom()
+        {
+            Ui.Run(() =>
+            {
+                using var form = StartMainForm();
+                var one = WebTab(form);
+                var channel2 = WebTab(form, channel2: true);
+                var prompt = ChatPrompt(form);
+
+                Click(prompt, "buttonZoomMinus");
+                Assert.Equal(0.9, one.WebView2.ZoomFactor, 3);
+                Click(prompt, "buttonZoomPlus");
+                Click(prompt, "buttonZoomPlus");
+                Assert.Equal(1.1, one.WebView2.ZoomFactor, 3);
+                Assert.Equal(1.0, channel2.WebView2.ZoomFactor, 3);
+            });
+        }
+
+        [Fact]
+        public void InstructionTabShowsAndHidesAndASendPutsThePickedInstructionFirst()
+        {
+            Ui.Run(() =>
+            {
+                GlobalVariable.SaveInstructions(new List<InstructionModel> { new InstructionModel { Name = "Brief", Instruction = "Answer briefly. " } });
+                try
+                {
+                    using var form = StartMainForm();
+                    var one = WebTab(form);
+                    var prompt = ChatPrompt(form);
+                    var box = Find<PlainTextRichTextBox>(prompt, "richTextBoxChat");
+                    var tabs = Find<StylishTabControl>(prompt, "verticalTabControl");
+                    Assert.Single(tabs.TabPages);
+
+                    Press(box, Keys.Control | Keys.I);
+                    Assert.Equal(2, tabs.TabPages.Count);
+                    Click(prompt, "stylishButtonInstructionDropdown");
+                    var manage = Application.OpenForms.OfType<ManageInstructionForm>().Single();
+                    Find<ListView>(manage, "listViewInstructions").Items[0].Selected = true;
+                    Find<Button>(manage, "buttonUse").PerformClick();
+                    Assert.Equal("Answer briefly. ", Find<PlainTextRichTextBox>(prompt, "richTextBoxInstruction").Text);
+
+                    box.Text = "Hi";
+                    Press(box, Keys.Control | Keys.Enter);
+                    Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 1));
+                    Assert.Contains("const text = \"Answer briefly. Hi\";", Scripts(one)[0]);
+
+                    Press(box, Keys.Control | Keys.I);
+                    Assert.Single(tabs.TabPages);
+                    Press(box, Keys.Control | Keys.Enter);
+                    Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 2));
+                    Assert.Contains("const text = \"Hi\";", Scripts(one)[1]);
+                }
+                finally
+                {
+                    File.Delete(GlobalVariable.BRIRIBEXInstructionFile);
+                }
+            });
+        }
+
+        [Fact]
+        public void DroppedAndPastedFilesGoToTheAttachmentsFormWhichHandsThemToTheMatchingTabs()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            string notes = Path.Combine(folder, "notes.md"), tool = Path.Combine(folder, "tool.exe"), log = Path.Combine(folder, "run.log");
+            File.WriteAllText(notes, "# notes");
+            File.WriteAllText(tool, "MZ");
+            File.WriteAllText(log, "line");
+            Ui.Run(() =>
+            {
+                using var form = StartMainForm();
+                var one = WebTab(form);
+                var channel2 = WebTab(form, channel2: true);
+                var prompt = ChatPrompt(form);
+                var box = Find<PlainTextRichTextBox>(prompt, "richTextBoxChat");
+                var attachments = AttachmentsForm.Instance;
+                Find<Button>(attachments, "buttonClear").PerformClick();
+
+                var drop = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { notes, tool }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+                typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(box, new object[] { drop });
+                Assert.True(attachments.Visible);
+                Assert.Contains("tool.exe (the type .exe is not in the settings' Attachment Types)", Find<Label>(attachments, "labelStatus").Text);
+
+                Clipboard.SetDataObject(new DataObject(DataFormats.FileDrop, new[] { log }));
+                Press(box, Keys.Control | Keys.V);
+                Assert.Equal("", box.Text);
+                var list = Find<ListView>(attachments, "listViewItems");
+                Assert.Equal(new[] { "notes.md", "run.log" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
+
+                Find<Button>(attachments, "buttonAttach").PerformClick();
+                Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 1));
+                Assert.Contains("{ name: 'notes.md', type: 'application/octet-stream', b64: '" + Convert.ToBase64String(File.ReadAllBytes(notes)) + "' }", Scripts(one)[0]);
+                Assert.Contains("name: 'run.log'", Scripts(one)[0]);
+                Assert.Empty(Scripts(channel2));
+                Find<Button>(attachments, "buttonClear").PerformClick();
+            });
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void CompactAndTopButtonsSetMainFormsCompactModeAndAlwaysOnTop()
+        {
+            Ui.Run(() =>
+            {
+                using var form = StartMainForm();
+                var one = WebTab(form);
+                var prompt = ChatPrompt(form);
+                var windows = form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Name == "windowsToolStripMenuItem");
+                // The send picker, CLEAR and Top are for the hidden version only
+                Assert.False(Find<Button>(prompt, "stylishButtonSendAllDropdown").Enabled);
+                Assert.False(Find<Button>(prompt, "stylishButtonTop").Visible);
+
+                Click(prompt, "stylishButtonCompact");
+                Assert.False(one.TopPanelVisible);
+                Assert.True(MenuItem(windows.DropDownItems, "Compact Mode").Checked);
+                Click(prompt, "stylishButtonCompact");
+                Assert.True(one.TopPanelVisible);
+
+                GlobalVariable.HiddenVersion = true;
+                try
+                {
+                    prompt = ChatPrompt(form);
+                    Click(prompt, "stylishButtonTop");
+                    Assert.True(form.TopMost);
+                    Assert.True(MenuItem(windows.DropDownItems, "Always On Top").Checked);
+                }
+                finally
+                {
+                    GlobalVariable.HiddenVersion = false;
+                }
+            });
+        }
+
+        [Fact]
+        public void ManageChatPromptsAddsEditsSortsDeletesAndOpensAPromptWhichTheMenuListsByTag()
+        {
+            Ui.Run(() =>
+            {
+                File.Delete(GlobalVariable.BRIRIBEXChatPromptFile);
+                try
+                {
+                    using var form = StartMainForm();
+                    var menu = MenuItem(form.MainMenuStrip.Items, "&Chat Prompts");
+                    string[] sorted = null;
+                    WhenShown<ManageChatPromptForm>(manage =>
+                    {
+                        var list = Find<ListView>(manage, "lvChatPrompts");
+                        void Edit(string button, string name, string text, string tag)
+                        {
+                            WhenShown<ChatPromptForm>(edit =>
+                            {
+                                Find<TextBox>(edit, "textBoxName").Text = name;
+                                Find<TextBox>(edit, "textBoxPrompt").Text = text;
+                                Find<ComboBox>(edit, "comboBoxTag").Text = tag;
+                                Find<Button>(edit, "buttonOK").PerformClick();
+                            });
+                            Find<Button>(manage, button).PerformClick();
+                        }
+                        ListViewItem Item(string name) => list.Items.Cast<ListViewItem>().Single(i => i.Text == name);
+
+                        Edit("btnAdd", "Review", "Review this code", "Code");
+                        Edit("btnAdd", "Answer", "Plain prompt", "");
+                        var sortBy = typeof(ListView).GetMethod("OnColumnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                        sortBy.Invoke(list, new object[] { new ColumnClickEventArgs(2) });
+                        sortBy.Invoke(list, new object[] { new ColumnClickEventArgs(2) });
+                        sorted = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+
+                        Item("Review").Selected = true;
+                        Edit("btnEdit", "Review", "Review this code carefully", "Code");
+                        list.SelectedItems.Cast<ListViewItem>().ToList().ForEach(i => i.Selected = false);
+                        Item("Answer").Selected = true;
+                        WhenShown<DarkMessageBox>(confirm => confirm.DialogResult = DialogResult.Yes);
+                        Find<Button>(manage, "btnDelete").PerformClick();
+                        Item("Review").Selected = true;
+                        Find<Button>(manage, "btnOK").PerformClick();
+                    });
+                    MenuItem(menu.DropDownItems, "Manage Chat Prompts…").PerformClick();
+
+                    Assert.Equal(new[] { "Review", "Answer" }, sorted);
+                    var saved = GlobalVariable.LoadChatPrompts().Single();
+                    Assert.Equal(("Review", "Review this code carefully", "Code"), (saved.Name, saved.Prompt, saved.TagName));
+                    var opened = form.DockPanel.Contents.OfType<ChatPromptContent>().Single();
+                    Assert.Equal("Review this code carefully", Find<PlainTextRichTextBox>(opened, "richTextBoxChat").Text);
+
+                    MenuItem(MenuItem(menu.DropDownItems, "Code").DropDownItems, "Review").PerformClick();
+                    Assert.Equal(2, form.DockPanel.Contents.OfType<ChatPromptContent>().Count());
+                }
+                finally
+                {
+                    File.Delete(GlobalVariable.BRIRIBEXChatPromptFile);
+                }
+            });
+        }
+
+        [Fact]
+        public void ClearResetCountNumberKeysAndTheTabMenu()
+        {
+            Ui.Run(() =>
+            {
+                using var form = StartMainForm();
+                var one = WebTab(form);
+                var prompt = ChatPrompt(form);
+                var box = Find<PlainTextRichTextBox>(prompt, "richTextBoxChat");
+                var count = Find<Label>(prompt, "lblCharCount");
+                Press(box, Keys.Control | Keys.I);
+                var instruction = Find<PlainTextRichTextBox>(prompt, "richTextBoxInstruction");
+
+                box.Text = "abc";
+                instruction.Text = "de";
+                Assert.Equal("5", count.Text);
+                Press(box, Keys.Control | Keys.L);
+                Assert.Equal(("", "de", "2"), (box.Text, instruction.Text, count.Text));
+
+                // Ctrl+<n> clicks the n-th control of the button bar when it is a button: 8 is New, 1 the channel toggle
+                Press(box, Keys.Control | Keys.D1);
+                Press(box, Keys.Control | Keys.D8);
+                Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 1));
+                Assert.Contains(NewChatScript, Scripts(one)[0]);
+                Assert.False(prompt.IsChannelSwitchChecked);
+
+                box.Text = "keep";
+                Find<CheckBox>(prompt, "stylishToggleButtonInstruction").Checked = true;
+                Click(prompt, "stylishButtonReset");
+                Assert.Equal(("", "", "0"), (box.Text, instruction.Text, count.Text));
+                Assert.False(Find<CheckBox>(prompt, "stylishToggleButtonInstruction").Checked);
+
+                box.Text = "twin";
+                prompt.Activate();
+                var tabMenu = prompt.TabPageContextMenuStrip;
+                MenuItem(tabMenu.Items, "Duplicate Chat Prompt").PerformClick();
+                MenuItem(tabMenu.Items, "New Chat Prompt").PerformClick();
+                var prompts = form.DockPanel.Contents.OfType<ChatPromptContent>().ToList();
+                Assert.Equal(new[] { "twin", "twin", "" }, prompts.Select(p => Find<PlainTextRichTextBox>(p, "richTextBoxChat").Text));
+
+                MenuItem(prompts[2].TabPageContextMenuStrip.Items, "Close").PerformClick();
+                Assert.Equal(2, form.DockPanel.Contents.OfType<ChatPromptContent>().Count());
+                prompt.Activate();
+                MenuItem(tabMenu.Items, "Close All But This One").PerformClick();
+                Assert.Same(prompt, form.DockPanel.Contents.OfType<ChatPromptContent>().Single());
             });
         }
     }
