@@ -319,8 +319,10 @@ namespace BRIRIBEX.Tests
                     tab.Activate();
                     Assert.True(Ui.WaitUntil(() => Find<Panel>(tab, "panelWebView").Controls.OfType<WebView2>().Single().CoreWebView2 != null));
                     Find<TextBox>(tab, "textBoxPrompt").Text = text;
-                    Find<Button>(tab, "buttonSend").PerformClick();
-                    Assert.True(Ui.WaitUntil(() => server.Requests.Count == before + 1), "no request for " + text);
+                    var send = Find<Button>(tab, "buttonSend");
+                    send.PerformClick();
+                    // The button is enabled again once the reply is in
+                    Assert.True(Ui.WaitUntil(() => server.Requests.Count == before + 1 && send.Enabled), "no reply for " + text);
                 }
                 Ask(api, "one");
                 Ask(api2, "one");
