@@ -199,19 +199,13 @@ namespace BRIRIBEX.Tests
         private static string AnswerMessageBox(Action action)
         {
             string text = null;
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
+            WhenShown<DarkMessageBox>(box =>
             {
-                var box = Application.OpenForms.OfType<DarkMessageBox>().FirstOrDefault();
-                if (box == null) return;
-                timer.Stop();
                 text = string.Join(" ", box.Controls.OfType<Label>().Select(l => l.Text));
                 box.DialogResult = DialogResult.OK;
-            };
-            timer.Start();
+            });
             action();
             Assert.True(Ui.WaitUntil(() => text != null));
-            timer.Dispose();
             return text;
         }
 
@@ -274,10 +268,26 @@ namespace BRIRIBEX.Tests
         [InlineData("Send All 2", true)]
         public void SendModesStartANewChatThenSendWhenThePageHasLoaded(string send, bool toggles)
         {
+            // The send mode as DefaultSend in settings.json
+            GlobalVariable.InitializeConfigurationModel();
+            GlobalVariable.UserData.DefaultSend = send;
+            GlobalVariable.SaveAndReloadConfigurationModel();
+            try
+            {
+                SendModeRun(send, toggles);
+            }
+            finally
+            {
+                GlobalVariable.UserData.DefaultSend = null;
+                GlobalVariable.SaveAndReloadConfigurationModel();
+            }
+        }
+
+        private static void SendModeRun(string send, bool toggles)
+        {
             Ui.Run(() =>
             {
                 using var form = StartMainForm();
-                GlobalVariable.UserData.DefaultSend = send;
                 var one = WebTab(form);
                 var channel2 = WebTab(form, channel2: true);
                 var prompt = ChatPrompt(form);
@@ -293,7 +303,6 @@ namespace BRIRIBEX.Tests
                 Assert.Contains("const text = \"fresh\";", Scripts(one)[1]);
                 if (toggles) Assert.Contains(ToggleScript, Scripts(one)[2]);
                 Assert.Empty(Scripts(channel2));
-                GlobalVariable.UserData.DefaultSend = null;
             });
         }
 
@@ -446,7 +455,7 @@ namespace BRIRIBEX.Tests
         }
 
         [Fact]
-        public void CompactAndTopButtonsSetMainFormsCompactModeAndAlwaysOnTop()
+        public void CompactAndTopSetMainFormsCompactModeAndAlwaysOnTopAndTheHiddenVersionPicksTheSendMode()
         {
             Ui.Run(() =>
             {
@@ -454,7 +463,7 @@ namespace BRIRIBEX.Tests
                 var one = WebTab(form);
                 var prompt = ChatPrompt(form);
                 var windows = form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Name == "windowsToolStripMenuItem");
-                // The send picker, CLEAR and Top are for the hidden version only
+                // The send mode picker, CLEAR and Top are for the hidden version only
                 Assert.False(Find<Button>(prompt, "stylishButtonSendAllDropdown").Enabled);
                 Assert.False(Find<Button>(prompt, "stylishButtonTop").Visible);
 
@@ -468,6 +477,15 @@ namespace BRIRIBEX.Tests
                 try
                 {
                     prompt = ChatPrompt(form);
+                    WhenShown<ManageSendForm>(picker =>
+                    {
+                        Find<ListView>(picker, "listViewSends").Items.Cast<ListViewItem>().Single(i => i.Text == "Send All 1").Selected = true;
+                        Find<Button>(picker, "buttonOK").PerformClick();
+                    });
+                    Click(prompt, "stylishButtonSendAllDropdown");
+                    Assert.Equal("Send All 1", Find<Button>(prompt, "stylishButtonSendAll").Text);
+                    Assert.Equal("Send All 1", prompt.GetData().DefaultSend);
+
                     Click(prompt, "stylishButtonTop");
                     Assert.True(form.TopMost);
                     Assert.True(MenuItem(windows.DropDownItems, "Always On Top").Checked);
