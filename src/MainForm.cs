@@ -23,6 +23,8 @@ namespace MultiDocWebView
                 GlobalVariable.InitializeConfigurationModel();
 
             FullScreenHelper.RegisterKeyHandler(dockPanel);
+            InitializeSettingsMenu();
+            StartUpdateChecks();
         }
 
         internal void alwaysOnTopToolStripMenuItem_Click(object sender, EventArgs e)

@@ -65,6 +65,7 @@ namespace MultiDocWebView.UI.Components
             try
             {
                 await indexer.IndexDirectoryDataflowAsync(path);
+                lblStatus.Text = $"Status: Indexing complete. Total files: {indexer.Files.Count}";
             }
             catch (OperationCanceledException)
             {
@@ -72,7 +73,6 @@ namespace MultiDocWebView.UI.Components
             }
 
             indexedFiles = indexer.Files;
-            lblStatus.Text = $"Status: Indexing complete. Total files: {indexedFiles.Count}";
             btnStartIndex.Enabled = true;
             btnCancel.Enabled = false;
         }
