@@ -7,6 +7,8 @@ packages="${NUGET_PACKAGES:-$HOME/.nuget/packages}"
 export HOME="$(mktemp -d)"
 # No sound card here: message boxes' system sounds go to ALSA's null device
 printf 'pcm.!default { type null }\n' > "$HOME/.asoundrc"
+# The update checks every MainForm starts go to this machine, not to the vendor (nothing listens there)
+export BRIRIBEX_UPDATE_URL="http://127.0.0.1:9/"
 log="$HOME/xunit.log"
 # The stand-ins for the Windows programs the console starts (explorer.exe, code, where); they log to BRIRIBEX_STUB_LOG
 export PATH="$PWD/stubs/bin:$PATH" BRIRIBEX_STUB_LOG="$HOME/stub-calls.log"

@@ -29,6 +29,8 @@ namespace MultiDocWebView
             InitializeApiMenu();
             InitializeConsoleMenu();
             InitializeLayoutMenu();
+            InitializeSettingsMenu();
+            StartUpdateChecks();
         }
 
         internal void alwaysOnTopToolStripMenuItem_Click(object sender, EventArgs e)

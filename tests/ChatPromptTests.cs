@@ -143,7 +143,7 @@ namespace BRIRIBEX.Tests
         /// <summary>Until the update issue installs them, the three send scripts are copied into CustomScriptDir.</summary>
         private static void InstallScripts()
         {
-            var from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CustomScripts");
+            var from = Path.Combine(Ui.TestFolder, "CustomScripts");
             foreach (var file in Directory.GetFiles(from, "*.js", SearchOption.AllDirectories))
             {
                 var to = Path.Combine(GlobalVariable.CustomScriptDir, file.Substring(from.Length + 1));

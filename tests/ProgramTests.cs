@@ -391,7 +391,7 @@ namespace BRIRIBEX.Tests
 
         private static string ReadmeExample()
         {
-            var folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            var folder = new DirectoryInfo(Ui.TestFolder);
             while (!File.Exists(Path.Combine(folder.FullName, "README.md")))
                 folder = folder.Parent;
             var readme = File.ReadAllText(Path.Combine(folder.FullName, "README.md"));
@@ -405,7 +405,7 @@ namespace BRIRIBEX.Tests
             // the send scripts ship beside the program; copy them where BRIRIBEX reads them
             var sendAll = Path.Combine(GlobalVariable.CustomScriptDir, "1.Send All");
             Directory.CreateDirectory(sendAll);
-            foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CustomScripts", "1.Send All")))
+            foreach (var file in Directory.GetFiles(Path.Combine(Ui.TestFolder, "CustomScripts", "1.Send All")))
                 File.Copy(file, Path.Combine(sendAll, Path.GetFileName(file)), true);
             var code = ReadmeExample();
             Assert.Contains("SendAll(", code);

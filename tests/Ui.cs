@@ -35,6 +35,9 @@ namespace BRIRIBEX.Tests
             Marshal = marshal;
         }
 
+        /// <summary>The tests' build folder (the runner's AppDomain may have another base folder).</summary>
+        public static readonly string TestFolder = System.IO.Path.GetDirectoryName(typeof(Ui).Assembly.Location);
+
         public static void Run(Action body)
         {
             Exception failure = null;
