@@ -262,6 +262,14 @@ namespace WeifenLuo.WinFormsUI.Docking
                 return;
             }
             Detach();
+            // Mono does not show again a TabPage moved into another TabControl: the form gets a new page
+            var oldPage = _tabPage;
+            _tabPage = null;
+            if (oldPage != null && !oldPage.IsDisposed)
+            {
+                oldPage.Controls.Remove(Form);
+                oldPage.Dispose();
+            }
             pane.Insert(Content, index);
             Pane = pane;
             if (!Form.Visible) Form.Visible = true;

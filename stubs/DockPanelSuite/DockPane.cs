@@ -130,12 +130,22 @@ namespace WeifenLuo.WinFormsUI.Docking
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
             base.OnSelectedIndexChanged(e);
+            // As DockPanel Suite does: of a pane's contents only the selected one's form is visible (Mono raises
+            // no VisibleChanged on a form whose tab page is hidden)
+            foreach (TabPage page in TabPages)
+            {
+                var form = (page.Tag as IDockContent)?.DockHandler.Form;
+                if (form != null) form.Visible = page == SelectedTab;   // (Visible reads false under a hidden page)
+            }
             if (DockPanel.Busy == 0 && ActiveContent != null) DockPanel.SetActiveContent(ActiveContent);
             FloatWindow?.RefreshText();
         }
 
         protected override void OnEnter(EventArgs e)
         {
+            // Mono enters a pane whose last tab is being taken out (focus leaving that tab); its TabControl then
+            // reads the selected tab of an empty pane and throws
+            if (TabPages.Count == 0) return;
             base.OnEnter(e);
             if (ActiveContent != null) DockPanel.SetActiveContent(ActiveContent);
         }

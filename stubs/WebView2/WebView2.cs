@@ -4,6 +4,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -71,7 +72,7 @@ namespace Microsoft.Web.WebView2.WinForms
             set => _zoomFactor = value;
         }
 
-        /// <summary>Creates the CoreWebView2 asynchronously on the UI thread, raises CoreWebView2InitializationCompleted
+        /// <summary>Creates the user data folder and the CoreWebView2 asynchronously on the UI thread, raises CoreWebView2InitializationCompleted
         /// (IsSuccess = true), navigates to a Source set beforehand, then completes. Later calls return the same task.</summary>
         public Task EnsureCoreWebView2Async(CoreWebView2Environment environment = null)
         {
@@ -91,6 +92,7 @@ namespace Microsoft.Web.WebView2.WinForms
                 }
                 try
                 {
+                    Directory.CreateDirectory(env.UserDataFolder);   // the browser keeps its profile there
                     CoreWebView2 = new CoreWebView2(this, env);
                     CoreWebView2InitializationCompleted?.Invoke(this, new CoreWebView2InitializationCompletedEventArgs(true, null));
                     if (_pendingSource != null)
