@@ -169,6 +169,12 @@ namespace BRIRIBEX.Tests
                 var channelTwo = Web(form, chatOn: true, channelTwo: true);
                 var chatOff = Web(form, chatOn: false, channelTwo: false);
                 var console = NewConsole(form);
+                // the tabs' Debug lines (a Debug build) would land on the prompt line: this test is about run
+                foreach (var listener in System.Diagnostics.Trace.Listeners.Cast<System.Diagnostics.TraceListener>()
+                             .Where(l => l.GetType().DeclaringType == typeof(ConsoleContent)).ToList())
+                    System.Diagnostics.Trace.Listeners.Remove(listener);
+                Ui.WaitUntil(() => false, 300);
+                Type(console, "");   // what they left on the prompt line goes
                 File.WriteAllText(Path.Combine(GlobalVariable.BRIRIBEXTempDir, "hello.js"), "document.title = \"^TEXT^\";");
 
                 Assert.Equal($"Running hello.js in {GlobalVariable.BRIRIBEXTempDir}...\nExecution completed successfully.\n",
@@ -188,6 +194,7 @@ namespace BRIRIBEX.Tests
         {
             Ui.Run(() =>
             {
+                int compiledBefore = CompiledPlugins();
                 using var form = Start();
                 var console = NewConsole(form);
                 string plugin = Path.Combine(GlobalVariable.BRIRIBEXTempDir, "plugin.cs");
@@ -210,7 +217,7 @@ namespace BRIRIBEX.Tests
                 Assert.Empty(step.ProcessQueue);
                 Assert.False(GlobalVariable.IsSubscriptionActive());
                 Assert.Null(GlobalVariable.LoginData);
-                Assert.DoesNotContain(AppDomain.CurrentDomain.GetAssemblies(), a => a.GetName().Name.StartsWith("DynamicPlugin_"));
+                Assert.Equal(compiledBefore, CompiledPlugins());
                 Assert.Empty(form.DockPanel.Contents.OfType<VariableContent>());
             });
         }
@@ -398,6 +405,8 @@ namespace BRIRIBEX.Tests
         {
             var form = new MainForm();
             form.Show();
+            // the update check logs to the console when it fails: let it be over before a console opens
+            Assert.True(Ui.WaitUntil(() => form.UpdateChecks.IsCompleted, 30000));
             return form;
         }
 
@@ -447,9 +456,12 @@ namespace BRIRIBEX.Tests
         private static WebContent Web(MainForm form, bool chatOn, bool channelTwo)
         {
             var web = form.CreateWebContent(null, new WebContentPersistData { Url = "https://example.com/", ChatToggle = chatOn, ChannelSwitch = channelTwo });
-            Assert.True(Ui.WaitUntil(() => web.WebView2?.CoreWebView2 != null));
+            Assert.True(Ui.WaitUntil(() => web.WebView2?.CoreWebView2?.Source == "https://example.com/"));
+            Ui.WaitUntil(() => false, 200);   // the page's own events are over before a test types
             return web;
         }
+
+        private static int CompiledPlugins() => AppDomain.CurrentDomain.GetAssemblies().Count(a => a.GetName().Name.StartsWith("DynamicPlugin_"));
 
         private static List<string> Scripts(WebContent web)
         {

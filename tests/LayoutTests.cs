@@ -27,16 +27,18 @@ namespace BRIRIBEX.Tests
             Ui.Run(() =>
             {
                 var form = Start();
-                form.CreateWebContent(null, new WebContentPersistData { Url = "https://example.org/", Text = "example.org" });
+                var web = form.CreateWebContent(null, new WebContentPersistData { Url = "https://example.org/", Text = "example.org" });
                 form.CreateChatPromptContent(null, new ChatPromptPersistData { Title = "Ask", Chat = "hello all" });
                 form.CreateConsoleContent(new ConsoleContent.ConsoleModePersistData { Title = "Shell" }, true);
                 form.CreateProgramContent(null, new ProgramPersistData { Name = "P1", Code = "public class A { public void Main() {} }" });
                 form.CreateVariableContent(new VariableContentPersistData { Variable = "City", Content = "Paris" }, true);
+                Assert.True(Ui.WaitUntil(() => web.WebView2?.CoreWebView2?.Source == "https://example.org/"));
                 form.Close();
                 Assert.True(File.Exists(GlobalVariable.BRIRIBEXStateFile));
 
                 using var again = Start();
-                Assert.Equal("https://example.org/", Only<WebContent>(again).GetData().Url);
+                var restored = Only<WebContent>(again);
+                Assert.True(Ui.WaitUntil(() => restored.WebView2?.CoreWebView2?.Source == "https://example.org/"));
                 Assert.Equal("hello all", Only<ChatPromptContent>(again).GetData().Chat);
                 Assert.Equal("Shell", Only<ConsoleContent>(again).GetData().Title);
                 Assert.Equal("P1", Only<ProgramContent>(again).GetData().Name);
