@@ -69,6 +69,11 @@ namespace BRIRIBEX.Tests
                 var saved = ClassToJsonHelper.LoadFromFile<GlobalVariable.ConfigurationModel>(GlobalVariable.DefaultSettingFile);
                 Assert.Equal("https://example.org/start", saved.DefaultURL);
                 Assert.Equal("https://duckduckgo.com/?q=", saved.DefaultSearchEngineURL);
+
+                // a new tab uses them
+                var tab = form.CreateWebContent(null, null);
+                Assert.True(Ui.WaitUntil(() => tab.WebView2?.CoreWebView2?.Source == "https://example.org/start"));
+                Assert.StartsWith("https://duckduckgo.com/?q=", MultiDocWebView.ApplicationClasses.UrlValidators.ValidateAndCorrectUrl("plain words"));
             });
         }
 
