@@ -296,6 +296,23 @@ namespace BRIRIBEX.Tests
         }
 
         [Fact]
+        public void ClosingTheFirstOfTwoTabsFromItsTabMenuShowsTheOther()
+        {
+            Ui.Run(() =>
+            {
+                using var form = StartMainForm();
+                var first = OpenTab(form);
+                var second = OpenTab(form);
+                first.Activate();
+
+                MenuItem(first.TabPageContextMenuStrip, "Close Tab").PerformClick();
+
+                Assert.True(second.Visible);
+                Assert.Same(second, form.DockPanel.ActiveContent);
+            });
+        }
+
+        [Fact]
         public void FullScreenWithTheTabsButtonAndWithF11()
         {
             Ui.Run(() =>

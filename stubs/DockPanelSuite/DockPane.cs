@@ -97,7 +97,14 @@ namespace WeifenLuo.WinFormsUI.Docking
             if (page != null)
             {
                 DockPanel.Busy++;
-                try { TabPages.Remove(page); }
+                try
+                {
+                    // Mono keeps the index when the selected tab goes and never shows the (hidden) page that
+                    // takes its place: select that next tab first
+                    var index = TabPages.IndexOf(page);
+                    if (page == SelectedTab && index + 1 < TabPages.Count) SelectedIndex = index + 1;
+                    TabPages.Remove(page);
+                }
                 finally { DockPanel.Busy--; }
             }
             if (TabPages.Count > 0)
