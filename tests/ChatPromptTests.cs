@@ -144,6 +144,12 @@ namespace BRIRIBEX.Tests
         private static void InstallScripts()
         {
             var from = Path.Combine(Ui.TestFolder, "CustomScripts");
+            // the folders hold just the shipped scripts, whatever an earlier test installed there
+            foreach (var folder in Directory.GetDirectories(from))
+            {
+                var installed = Path.Combine(GlobalVariable.CustomScriptDir, Path.GetFileName(folder));
+                if (Directory.Exists(installed)) Directory.Delete(installed, true);
+            }
             foreach (var file in Directory.GetFiles(from, "*.js", SearchOption.AllDirectories))
             {
                 var to = Path.Combine(GlobalVariable.CustomScriptDir, file.Substring(from.Length + 1));

@@ -404,6 +404,7 @@ namespace BRIRIBEX.Tests
         {
             // the send scripts ship beside the program; copy them where BRIRIBEX reads them
             var sendAll = Path.Combine(GlobalVariable.CustomScriptDir, "1.Send All");
+            if (Directory.Exists(sendAll)) Directory.Delete(sendAll, true);
             Directory.CreateDirectory(sendAll);
             foreach (var file in Directory.GetFiles(Path.Combine(Ui.TestFolder, "CustomScripts", "1.Send All")))
                 File.Copy(file, Path.Combine(sendAll, Path.GetFileName(file)), true);
