@@ -40,22 +40,12 @@ namespace MultiDocWebView
                 return;
             }
 
-            foreach (var group in configurations.GroupBy(x => x.TagName ?? string.Empty))
+            AddGroupedByTag(apiToolStripMenuItem, configurations.GroupBy(x => x.TagName ?? string.Empty), configuration =>
             {
-                ToolStripItemCollection items = apiToolStripMenuItem.DropDownItems;
-                if (group.Key.Length > 0)
-                {
-                    var tagItem = new ToolStripMenuItem(group.Key);
-                    items.Add(tagItem);
-                    items = tagItem.DropDownItems;
-                }
-                foreach (var configuration in group)
-                {
-                    var item = new ToolStripMenuItem(configuration.Name);
-                    item.Click += (s, args) => CreateChatAPIContent(configuration);
-                    items.Add(item);
-                }
-            }
+                var item = new ToolStripMenuItem(configuration.Name);
+                item.Click += (s, args) => CreateChatAPIContent(configuration);
+                return item;
+            });
         }
     }
 }

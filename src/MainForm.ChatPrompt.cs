@@ -51,22 +51,14 @@ namespace MultiDocWebView
                 return;
             _chatPromptsToolStripMenuItem.DropDownItems.Add(new ToolStripSeparator());
 
-            foreach (var group in chatPrompts.GroupBy(p => p.TagName ?? string.Empty).OrderBy(g => g.Key))
-            {
-                // Prompts without a tag sit in the menu itself, each tag gets a submenu
-                var parent = _chatPromptsToolStripMenuItem;
-                if (group.Key != string.Empty)
-                {
-                    parent = new ToolStripMenuItem(group.Key);
-                    _chatPromptsToolStripMenuItem.DropDownItems.Add(parent);
-                }
-                foreach (var chatPrompt in group.OrderBy(p => p.Name))
+            AddGroupedByTag(_chatPromptsToolStripMenuItem,
+                chatPrompts.OrderBy(p => p.Name).GroupBy(p => p.TagName ?? string.Empty).OrderBy(g => g.Key),
+                chatPrompt =>
                 {
                     var item = new ToolStripMenuItem(chatPrompt.Name) { ToolTipText = chatPrompt.Prompt };
                     item.Click += (s, e) => CreateChatPromptContent(chatPrompt, null);
-                    parent.DropDownItems.Add(item);
-                }
-            }
+                    return item;
+                });
         }
     }
 }

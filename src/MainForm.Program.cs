@@ -55,23 +55,14 @@ namespace MultiDocWebView
 
             programsToolStripMenuItem.DropDownItems.Add(new ToolStripSeparator());
 
-            foreach (var group in programs.GroupBy(p => p.TagName ?? string.Empty).OrderBy(g => g.Key.Length > 0))
-            {
-                var target = programsToolStripMenuItem;
-                if (group.Key.Length > 0)
+            AddGroupedByTag(programsToolStripMenuItem,
+                programs.GroupBy(p => p.TagName ?? string.Empty).OrderBy(g => g.Key.Length > 0),
+                program =>
                 {
-                    target = new ToolStripMenuItem(group.Key);
-                    programsToolStripMenuItem.DropDownItems.Add(target);
-                }
-
-                foreach (var program in group)
-                {
-                    var saved = program;
-                    var item = new ToolStripMenuItem(saved.Name);
-                    item.Click += (s, e) => CreateProgramContent(saved, null);
-                    target.DropDownItems.Add(item);
-                }
-            }
+                    var item = new ToolStripMenuItem(program.Name);
+                    item.Click += (s, e) => CreateProgramContent(program, null);
+                    return item;
+                });
         }
     }
 }

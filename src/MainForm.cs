@@ -1,7 +1,9 @@
 using ApplicationClasses;
 using MultiDocWebView.ApplicationClasses;
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -31,6 +33,26 @@ namespace MultiDocWebView
             InitializeLayoutMenu();
             InitializeSettingsMenu();
             StartUpdateChecks();
+        }
+
+        /// <summary>
+        /// Adds an item for each entry: entries without a tag in the menu itself, each tag a submenu of its own.
+        /// </summary>
+        private static void AddGroupedByTag<T>(ToolStripMenuItem menu, IEnumerable<IGrouping<string, T>> groups, Func<T, ToolStripMenuItem> createItem)
+        {
+            foreach (var group in groups)
+            {
+                var parent = menu;
+                if (group.Key.Length > 0)
+                {
+                    parent = new ToolStripMenuItem(group.Key);
+                    menu.DropDownItems.Add(parent);
+                }
+                foreach (var entry in group)
+                {
+                    parent.DropDownItems.Add(createItem(entry));
+                }
+            }
         }
 
         internal void alwaysOnTopToolStripMenuItem_Click(object sender, EventArgs e)
