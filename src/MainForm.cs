@@ -32,7 +32,8 @@ namespace MultiDocWebView
             InitializeConsoleMenu();
             InitializeLayoutMenu();
             InitializeSettingsMenu();
-            StartUpdateChecks();
+            // after the layout is restored (Load), so that a restored console shows the checks' lines
+            Load += (sender, e) => StartUpdateChecks();
         }
 
         /// <summary>

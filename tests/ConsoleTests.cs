@@ -399,6 +399,26 @@ namespace BRIRIBEX.Tests
             });
         }
 
+        [Fact]
+        public void AConsoleRestoredAtStartShowsTheFailedUpdateCheck()
+        {
+            Ui.Run(() =>
+            {
+                var first = Start();
+                NewConsole(first);
+                first.Close();
+
+                // run-tests.sh points the update checks at a port where nothing listens; meanwhile the UI thread
+                // writes debug lines, as restored web tabs' events do
+                using var form = new MainForm();
+                form.Show();
+                while (!form.UpdateChecks.IsCompleted)
+                    System.Diagnostics.Debug.WriteLine("restoring the tabs");
+                var console = Consoles(form).Single();
+                Assert.True(Ui.WaitUntil(() => Box(console).Text.Contains("Script update check failed:")));
+            });
+        }
+
         // ---------- helpers ----------
 
         private static MainForm Start()

@@ -183,7 +183,7 @@ namespace MultiDocWebView
 
             if (richTextBoxConsole.InvokeRequired)
             {
-                richTextBoxConsole.Invoke(new Action(() => WriteOutput(text, color)));
+                richTextBoxConsole.BeginInvoke(new Action(() => WriteOutput(text, color)));
                 return;
             }
 
