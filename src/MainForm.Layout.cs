@@ -1,6 +1,7 @@
 using ApplicationClasses;
 using MultiDocWebView.ApplicationClasses;
 using MultiDocWebView.ApplicationClasses.WebContentClasses;
+using MultiDocWebView.UI.Components;
 using MultiDocWebView.UI.ProgramForms;
 using Newtonsoft.Json;
 using System;
@@ -30,6 +31,7 @@ namespace MultiDocWebView
                 [typeof(PluginContent).FullName] = json => new PluginContent(JsonConvert.DeserializeAnonymousType(json, new { FilePath = "" }).FilePath),
                 [typeof(ChatAPIContent).FullName] = json => new ChatAPIContent(null, JsonConvert.DeserializeObject<ChatAPIPersistData>(json)),
                 [typeof(PluginSolutionExplorer).FullName] = json => GetPluginSolutionExplorer(),
+                [typeof(FileSearchContent).FullName] = json => new FileSearchContent(),
             };
 
             var saveStateToolStripMenuItem = new ToolStripMenuItem("Save State…");

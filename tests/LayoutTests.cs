@@ -5,6 +5,7 @@ using ApplicationClasses;
 using MultiDocWebView;
 using MultiDocWebView.ApplicationClasses;
 using MultiDocWebView.ApplicationClasses.WebContentClasses;
+using MultiDocWebView.UI.Components;
 using MultiDocWebView.UI.ProgramForms;
 using Xunit;
 
@@ -32,6 +33,8 @@ namespace BRIRIBEX.Tests
                 form.CreateConsoleContent(new ConsoleContent.ConsoleModePersistData { Title = "Shell" }, true);
                 form.CreateProgramContent(null, new ProgramPersistData { Name = "P1", Code = "public class A { public void Main() {} }" });
                 form.CreateVariableContent(new VariableContentPersistData { Variable = "City", Content = "Paris" }, true);
+                form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>())
+                    .Single(i => i.Text == "File Search").PerformClick();
                 Assert.True(Ui.WaitUntil(() => web.WebView2?.CoreWebView2?.Source == "https://example.org/"));
                 form.Close();
                 Assert.True(File.Exists(GlobalVariable.BRIRIBEXStateFile));
@@ -43,6 +46,7 @@ namespace BRIRIBEX.Tests
                 Assert.Equal("Shell", Only<ConsoleContent>(again).GetData().Title);
                 Assert.Equal("P1", Only<ProgramContent>(again).GetData().Name);
                 Assert.Equal("Paris", Only<VariableContent>(again).Content);
+                Assert.Equal("File Search", Only<FileSearchContent>(again).Text);
             });
         }
 
