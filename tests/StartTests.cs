@@ -60,6 +60,9 @@ namespace BRIRIBEX.Tests
                 form.Show();
                 var content = new DockContent { Text = "doc" };
                 content.Show(form.DockPanel, DockState.Document);
+                var next = new DockContent { Text = "next" };
+                next.Show(form.DockPanel, DockState.Document);
+                content.Activate();
                 var pane = content.DockHandler.Pane;
 
                 Assert.True(FullScreenHelper.ToggleFullScreen(content));
@@ -70,6 +73,10 @@ namespace BRIRIBEX.Tests
                 Assert.False(FullScreenHelper.IsFullScreen(content));
                 Assert.Equal(DockState.Document, content.DockHandler.DockState);
                 Assert.Same(pane, content.DockHandler.Pane);
+                // back in its place before the next tab, and its page is the one shown
+                Assert.Equal(0, pane.Contents.IndexOf(content));
+                Assert.True(content.Visible);
+                Assert.False(next.Visible);
             });
         }
     }

@@ -58,11 +58,15 @@ namespace WeifenLuo.WinFormsUI.Docking
         internal void Insert(IDockContent content, int index)
         {
             var page = content.DockHandler.TabPage;
+            var selected = SelectedTab;
             DockPanel.Busy++;
             try
             {
                 if (index < 0 || index >= TabPages.Count) TabPages.Add(page);
                 else TabPages.Insert(index, page);
+                // Mono keeps the index when a page goes in at or before the selected one, and so names the new
+                // page while it shows the old one: select the shown page again
+                if (selected != null) SelectedTab = selected;
             }
             finally { DockPanel.Busy--; }
             if (Splitter != null)
