@@ -10,6 +10,7 @@ printf 'pcm.!default { type null }\n' > "$HOME/.asoundrc"
 # The update checks every MainForm starts go to this machine, not to the vendor (nothing listens there)
 export BRIRIBEX_UPDATE_URL="http://127.0.0.1:9/"
 log="$HOME/xunit.log"
+: > "$log"   # there before tail follows it
 # The stand-ins for the Windows programs the console starts (explorer.exe, code, where); they log to BRIRIBEX_STUB_LOG
 export PATH="$PWD/stubs/bin:$PATH" BRIRIBEX_STUB_LOG="$HOME/stub-calls.log"
 xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" \

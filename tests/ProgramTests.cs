@@ -348,22 +348,39 @@ namespace BRIRIBEX.Tests
         }
 
         [Fact]
-        public void CodeCompletionCompletesTheWordAfterTheDotAndHidesWhenNothingMatches()
+        public void CodeCompletionAfterADotListsTheMembersOfWhatStandsBeforeIt()
         {
             Ui.Run(() =>
             {
                 using var form = new MainForm();
                 form.Show();
                 var box = Code(NewProgram(form));
-                box.Text = "Console.WriteLine();\n";
-                box.SelectionStart = box.TextLength;
+                box.Text = "using System;\nusing System.Linq;\nusing System.Windows.Forms;\nusing MultiDocWebView;\nusing MultiDocWebView.ApplicationClasses.ProgramAPI;\n" +
+                           "public class AskAllChats\n{\n    public void Main()\n    {\n        var app = new AppApi(Application.OpenForms.OfType<ProgramContent>().First());\n" +
+                           "        \n    }\n}\n";
+                box.SelectionStart = box.Text.IndexOf("        \n    }") + 8;
 
-                Type(box, "Console.Wri");
-                Assert.Equal(new[] { "WriteLine" }, Suggestions(form));
+                // a type: its members, then those that start with what follows the dot
+                Type(box, "Environment.");
+                Assert.Contains("GetEnvironmentVariable", Suggestions(form));
+                Assert.DoesNotContain("MessageBox", Suggestions(form));
+                Type(box, "GetEnvironmentV");
+                Assert.Equal(new[] { "GetEnvironmentVariable", "GetEnvironmentVariables" }, Suggestions(form));
                 Key(box, Keys.Enter);
-                Assert.EndsWith("\nConsole.WriteLine", box.Text);
+                Assert.Contains("        Environment.GetEnvironmentVariable\n", box.Text);
 
-                Type(box, " Zq");
+                // a value: the members of its type
+                Type(box, "(\"HOME\");\n        app.");
+                Assert.Contains("SendAll", Suggestions(form));
+                Assert.Contains("GetMainForm", Suggestions(form));
+                Assert.DoesNotContain("ReferenceEquals", Suggestions(form));
+                Type(box, "S");
+                Key(box, Keys.Down);
+                Key(box, Keys.Enter);
+                Assert.Contains("        app.ShowMessage\n", box.Text);
+
+                // a name that is not known before the dot: no list
+                Type(box, "(\"hi\");\n        nothing.");
                 Assert.False(Popup(form).Visible);
             });
         }

@@ -4,13 +4,16 @@ using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
+using Microsoft.CodeAnalysis.CSharp.Syntax;
 
 namespace WinformsUI.TitleBar
 {
     /// <summary>
     /// A small list of completions shown under the caret of a RichTextBox: C#'s keywords and the words
-    /// already in the box that start with the word being typed. It never takes the focus from the box.
+    /// already in the box that start with the word being typed, or after a '.' the members of what stands
+    /// before it. It never takes the focus from the box.
     /// </summary>
     public class CodeCompletePopupForm : Form
     {
@@ -26,6 +29,9 @@ namespace WinformsUI.TitleBar
             .ToArray();
 
         private static readonly Regex WordPattern = new Regex(@"[A-Za-z_][A-Za-z0-9_]*", RegexOptions.Compiled);
+
+        // The references the program editor compiles with (every loaded assembly that has a file), bound once
+        private static CSharpCompilation _compilation;
 
         private readonly RichTextBox _richTextBox;
         private readonly ListBox _listBox;
@@ -69,7 +75,8 @@ namespace WinformsUI.TitleBar
             }
         }
 
-        /// <summary>Shows the words that start with the word being typed (after its last '.'), or hides the list when there are none.</summary>
+        /// <summary>Shows the words that start with the word being typed (after a '.', the members of what stands
+        /// before it that start with what follows it), or hides the list when there are none.</summary>
         public void ShowSuggestions(string partialWord)
         {
             _prefix = partialWord ?? string.Empty;
@@ -77,13 +84,15 @@ namespace WinformsUI.TitleBar
             if (dot >= 0)
                 _prefix = _prefix.Substring(dot + 1);
 
-            if (_prefix.Length == 0)
+            if (_prefix.Length == 0 && dot < 0)
             {
                 Hide();
                 return;
             }
 
-            var suggestions = GetSuggestions(_prefix);
+            var suggestions = dot >= 0
+                ? Matching(GetMemberNames(_richTextBox.SelectionStart - _prefix.Length - 1), _prefix)
+                : GetSuggestions(_prefix);
             if (suggestions.Count == 0)
             {
                 Hide();
@@ -114,11 +123,44 @@ namespace WinformsUI.TitleBar
         private List<string> GetSuggestions(string prefix)
         {
             var words = WordPattern.Matches(_richTextBox.Text).Cast<Match>().Select(m => m.Value);
-            return Keywords.Concat(words)
+            return Matching(Keywords.Concat(words), prefix);
+        }
+
+        private static List<string> Matching(IEnumerable<string> words, string prefix)
+        {
+            return words
                 .Where(w => w.Length > prefix.Length && w.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                 .Distinct()
                 .OrderBy(w => w, StringComparer.OrdinalIgnoreCase)
                 .ToList();
+        }
+
+        /// <summary>The names of the members of the namespace, type or value left of the '.' at <paramref name="dotPosition"/>
+        /// in the box's code (none when that is not known).</summary>
+        private IEnumerable<string> GetMemberNames(int dotPosition)
+        {
+            var tree = CSharpSyntaxTree.ParseText(_richTextBox.Text);
+            var left = tree.GetRoot().FindToken(dotPosition).Parent switch
+            {
+                MemberAccessExpressionSyntax access => access.Expression,
+                QualifiedNameSyntax name => name.Left,
+                _ => null
+            };
+            if (left == null)
+                return Enumerable.Empty<string>();
+
+            _compilation ??= CSharpCompilation.Create("CodeComplete", references: AppDomain.CurrentDomain.GetAssemblies()
+                .Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location))
+                .Select(a => MetadataReference.CreateFromFile(a.Location)));
+            var model = _compilation.AddSyntaxTrees(tree).GetSemanticModel(tree);
+            var symbol = model.GetSymbolInfo(left).Symbol;
+            // A namespace or a type offers what it holds; a value the instance members of its type
+            var members = symbol is INamespaceOrTypeSymbol container
+                ? model.LookupStaticMembers(dotPosition, container)
+                : model.GetTypeInfo(left).Type is ITypeSymbol type && type.TypeKind != TypeKind.Error
+                    ? model.LookupSymbols(dotPosition, type, includeReducedExtensionMethods: true).Where(m => !m.IsStatic)
+                    : Enumerable.Empty<ISymbol>();
+            return members.Where(m => m.CanBeReferencedByName).Select(m => m.Name);
         }
 
         public void SelectPrevious()
