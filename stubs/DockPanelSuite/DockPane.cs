@@ -81,14 +81,15 @@ namespace WeifenLuo.WinFormsUI.Docking
         {
             var page = PageOf(content);
             if (page == null || TabPages.IndexOf(page) == index) return;
-            var wasSelected = SelectedTab == page;
+            var selected = SelectedTab;
             DockPanel.Busy++;
             try
             {
                 TabPages.Remove(page);
                 if (index >= TabPages.Count) TabPages.Add(page);
                 else TabPages.Insert(index, page);
-                if (wasSelected) SelectedTab = page;
+                // as in Insert: Mono keeps the index, so select the shown page again
+                if (selected != null) SelectedTab = selected;
             }
             finally { DockPanel.Busy--; }
         }
