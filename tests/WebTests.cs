@@ -450,7 +450,8 @@ namespace BRIRIBEX.Tests
                 var other = OpenTab(form);
 
                 Assert.False(tab.Visible);
-                Assert.True(Ui.WaitUntil(() => tab.WebView2.CoreWebView2.IsSuspended, 4500));
+                // (three seconds after it is hidden; in the whole suite the delay was seen to end a second late)
+                Assert.True(Ui.WaitUntil(() => tab.WebView2.CoreWebView2.IsSuspended, 10000));
                 Assert.False(other.WebView2.CoreWebView2.IsSuspended);
                 tab.Activate();
                 Assert.True(Ui.WaitUntil(() => !tab.WebView2.CoreWebView2.IsSuspended));
