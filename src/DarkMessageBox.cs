@@ -64,10 +64,10 @@ namespace MultiDocWebView
             int formWidth = 600;  // Fixed form width
             int maxWidth = formWidth - messageX - 20; // Adjusted for padding
 
-            // Measure text with maximum width
+            // Measure text with maximum width, less the label's right padding that it draws within
             using (Graphics g = CreateGraphics())
             {
-                SizeF textSize = g.MeasureString(message, messageLabel.Font, maxWidth);
+                SizeF textSize = g.MeasureString(message, messageLabel.Font, maxWidth - messageLabel.Padding.Horizontal);
 
                 // Add extra padding for descenders and bottom space
                 messageLabel.Size = new Size(

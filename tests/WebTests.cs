@@ -108,6 +108,61 @@ namespace BRIRIBEX.Tests
             });
         }
 
+        // Clicks what opens a modal T, lets the user act in the shown T, then answers it with OK
+        private static void InDialog<T>(System.Action click, System.Action<T> use) where T : Form
+        {
+            System.Exception failed = null;
+            using var timer = new System.Windows.Forms.Timer { Interval = 30 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (dialog == null) return;
+                timer.Stop();
+                try { use(dialog); } catch (System.Exception ex) { failed = ex; }
+                dialog.DialogResult = DialogResult.OK;
+            };
+            timer.Start();
+            click();
+            if (failed != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw();
+        }
+
+        [Fact]
+        public void ProfileManagerShowsAllOfAMessageWhoseLineNearlyFillsTheBox()
+        {
+            Ui.Run(() =>
+            {
+                File.Delete(GlobalVariable.BRIRIBEXProfileFile);
+                using var form = new ManageProfileForm("Profile1");
+                form.Show();
+                void Add(string name, System.Action<Label> said)
+                {
+                    form.Controls.Find("textBoxName", false).Single().Text = name;
+                    InDialog<DarkMessageBox>(((Button)form.Controls.Find("buttonAdd", false).Single()).PerformClick,
+                        box => said(box.Controls.OfType<Label>().Single()));
+                }
+                float Height(Label label, string text, int width)
+                {
+                    using var graphics = label.CreateGraphics();
+                    return graphics.MeasureString(text, label.Font, width).Height;
+                }
+
+                // A name that makes the "already exists" line fit the label's width but not the width it draws in
+                string name = null;
+                Add("Profile1", label => name = Enumerable.Range(1, 200).Select(n => new string('w', n)).FirstOrDefault(n =>
+                    Height(label, label.Text.Replace("Profile1", n), label.Width) <
+                    Height(label, label.Text.Replace("Profile1", n), label.Width - label.Padding.Horizontal)));
+                Assert.NotNull(name);
+                Add(name, label => Assert.Fail("added: " + label.Text));
+                string shown = null;
+                Add(name, label =>
+                {
+                    shown = label.Text;
+                    Assert.InRange(Height(label, label.Text, label.Width - label.Padding.Horizontal), 0, label.Height);
+                });
+                Assert.Equal($"A profile named '{name}' already exists.", shown);
+            });
+        }
+
         // ---- the jobs, through WebContent as MainForm makes it ----
 
         private static MainForm StartMainForm()
