@@ -97,6 +97,18 @@ namespace MultiDocWebView
             PlaySystemSound(icon);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                iconPictureBox?.Image?.Dispose();
+                messageLabel.Font.Dispose();
+                foreach (Control button in buttonPanel.Controls)
+                    button.Font.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         private int GetMinimumWidthForButtons(MessageBoxButtons buttons)
         {
             int buttonWidth = 80;
