@@ -163,6 +163,66 @@ namespace BRIRIBEX.Tests
             });
         }
 
+        [Fact]
+        public void ProfileColorPickerPicksTheColorItDrawsMarksItThereAgainAndTakesATypedHexCode()
+        {
+            Ui.Run(() =>
+            {
+                File.Delete(GlobalVariable.BRIRIBEXProfileFile);
+                using var form = new ManageProfileForm("Profile1");
+                form.Show();
+                var colorButton = (Button)form.Controls.Find("buttonColor", false).Single();
+                T Field<T>(DarkColorDialog dialog, string name) =>
+                    (T)typeof(DarkColorDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+                void Click(Control control, int x, int y)
+                {
+                    foreach (var handler in new[] { "OnMouseDown", "OnMouseUp" })
+                        typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+                }
+                void Near(System.Drawing.Color expected, System.Drawing.Color actual)
+                {
+                    Assert.True(System.Math.Abs(expected.R - actual.R) <= 3 && System.Math.Abs(expected.G - actual.G) <= 3 &&
+                                System.Math.Abs(expected.B - actual.B) <= 3, $"{expected} != {actual}");
+                }
+
+                // Full brightness, then a click low in the area takes the dark color drawn there
+                var picked = System.Drawing.Color.Empty;
+                InDialog<DarkColorDialog>(colorButton.PerformClick, dialog =>
+                {
+                    var area = Field<Panel>(dialog, "colorPanel");
+                    using var drawn = new System.Drawing.Bitmap(area.Width, area.Height);
+                    area.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, area.Width, area.Height));
+                    var bar = Field<Panel>(dialog, "brightnessPanel");
+                    Click(bar, bar.Width - 1, bar.Height / 2);
+                    Click(area, 100, 230);
+                    picked = dialog.SelectedColor;
+                    Near(drawn.GetPixel(100, 230), picked);
+                });
+                Assert.Equal(picked, GlobalVariable.LoadProfiles()[0].Color);
+
+                // Opened again on that color, the marker is where it was picked and a click on the brightness knob keeps it;
+                // a hex code typed key by key stays as typed
+                InDialog<DarkColorDialog>(colorButton.PerformClick, dialog =>
+                {
+                    var marker = Field<System.Drawing.Point>(dialog, "selectedPoint");
+                    Assert.InRange(marker.X, 92, 108);   // inside the marker's ring
+                    Assert.InRange(marker.Y, 222, 238);
+                    var bar = Field<Panel>(dialog, "brightnessPanel");
+                    Click(bar, (int)(Field<float>(dialog, "brightness") * bar.Width), bar.Height / 2);
+                    Near(picked, dialog.SelectedColor);
+
+                    var hex = Field<TextBox>(dialog, "hexTextBox");
+                    hex.Focus();
+                    hex.SelectAll();
+                    foreach (var key in "#123456")
+                        hex.SelectedText = key.ToString();
+                    Assert.Equal("#123456", hex.Text);
+                });
+                Assert.Equal(System.Drawing.Color.FromArgb(0x12, 0x34, 0x56).ToArgb(), GlobalVariable.LoadProfiles()[0].Color.ToArgb());
+            });
+        }
+
         // ---- the jobs, through WebContent as MainForm makes it ----
 
         private static MainForm StartMainForm()

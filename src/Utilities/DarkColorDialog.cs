@@ -33,6 +33,7 @@ namespace MultiDocWebView
         
         private bool isDraggingColor = false;
         private bool isDraggingBrightness = false;
+        private bool isTypingHex = false;
         private Point selectedPoint = new Point(0, 0);
         private float brightness = 1.0f;
         private Color selectedColor = Color.Red;
@@ -370,16 +371,12 @@ namespace MultiDocWebView
 
         private Color GetColorAtPoint(int x, int y)
         {
-            // Map x,y to HSV
+            // Map x,y to HSV as the area draws it: at t = y / height the white fading out and the black
+            // fading in (from transparent white) leave (1 - t) * (1 + t * hue color) in each channel
             float hue = (float)x / colorPanel.Width * 360;
-            float saturation = 1 - ((float)y / colorPanel.Height);
-            float value = 1.0f;
-
-            // Adjust for top/bottom regions
-            if (y < colorPanel.Height / 2)
-            {
-                saturation = (float)y / (colorPanel.Height / 2);
-            }
+            float t = (float)y / colorPanel.Height;
+            float saturation = t / (1 + t);
+            float value = 1 - t * t;
 
             // Convert HSV to RGB
             return ColorFromHSV(hue, saturation, value);
@@ -399,9 +396,10 @@ namespace MultiDocWebView
         {
             previewPanel.BackColor = selectedColor;
 
-            // Update hex text without re-triggering the change handler
+            // Update hex text without re-triggering the change handler, nor rewriting what the user types there
             hexTextBox.TextChanged -= HexTextBox_TextChanged;
-            hexTextBox.Text = ColorTranslator.ToHtml(selectedColor);
+            if (!isTypingHex)
+                hexTextBox.Text = ColorTranslator.ToHtml(selectedColor);
             hexTextBox.TextChanged += HexTextBox_TextChanged;
 
             colorPanel.Invalidate();
@@ -423,11 +421,24 @@ namespace MultiDocWebView
             float hue, saturation, brightness;
             ColorToHSV(color, out hue, out saturation, out brightness);
             
-            this.brightness = brightness;
-            this.selectedPoint = new Point(
-                (int)(hue / 360 * colorPanel.Width),
-                (int)((1 - saturation) * colorPanel.Height)
-            );
+            // Mark the point in the hue's column whose drawn color, dimmed by the brightness bar, comes nearest
+            // (the area draws no saturation over one half)
+            this.selectedPoint = new Point((int)(hue / 360 * colorPanel.Width), 0);
+            float nearest = float.MaxValue;
+            for (int y = 0; y < colorPanel.Height; y++)
+            {
+                Color drawn = GetColorAtPoint(selectedPoint.X, y);
+                float dim = Math.Min(1, (color.R * drawn.R + color.G * drawn.G + color.B * drawn.B)
+                    / (drawn.R * drawn.R + drawn.G * drawn.G + drawn.B * drawn.B + 1f));
+                float r = color.R - dim * drawn.R, g = color.G - dim * drawn.G, b = color.B - dim * drawn.B;
+                float distance = r * r + g * g + b * b;
+                if (distance < nearest)
+                {
+                    nearest = distance;
+                    this.selectedPoint.Y = y;
+                    this.brightness = dim;
+                }
+            }
             
             UpdateUI();
         }
@@ -438,12 +449,14 @@ namespace MultiDocWebView
             {
                 // Parse HTML color format, e.g. #RRGGBB
                 Color color = ColorTranslator.FromHtml(hexTextBox.Text);
+                isTypingHex = true;
                 SelectedColor = color;
             }
             catch 
             {
                 // Invalid color value, ignore
             }
+            isTypingHex = false;
         }
 
         private Color ColorFromHSV(float hue, float saturation, float value)
