@@ -282,7 +282,8 @@ namespace MultiDocWebView
 
             // Draw selection indicator
             g.DrawEllipse(Pens.White, selectedPoint.X - 8, selectedPoint.Y - 8, 16, 16);
-            g.DrawEllipse(new Pen(Color.Black, 2), selectedPoint.X - 9, selectedPoint.Y - 9, 18, 18);
+            using (Pen pen = new Pen(Color.Black, 2))
+                g.DrawEllipse(pen, selectedPoint.X - 9, selectedPoint.Y - 9, 18, 18);
         }
 
         private void BrightnessPanel_Paint(object sender, PaintEventArgs e)
@@ -303,7 +304,8 @@ namespace MultiDocWebView
             // Draw brightness indicator
             int x = (int)(brightness * brightnessPanel.Width);
             g.FillEllipse(Brushes.White, x - 6, brightnessPanel.Height / 2 - 6, 12, 12);
-            g.DrawEllipse(new Pen(Color.Gray, 2), x - 7, brightnessPanel.Height / 2 - 7, 14, 14);
+            using (Pen pen = new Pen(Color.Gray, 2))
+                g.DrawEllipse(pen, x - 7, brightnessPanel.Height / 2 - 7, 14, 14);
         }
 
         private void ColorPanel_MouseDown(object sender, MouseEventArgs e)
