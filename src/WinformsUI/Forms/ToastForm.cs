@@ -215,9 +215,9 @@ public class ToastForm : Form
         }
     }
 
-    protected override void OnPaint(PaintEventArgs e)
+    protected override void OnSizeChanged(EventArgs e)
     {
-        base.OnPaint(e);
+        base.OnSizeChanged(e);
 
         using (var path = new System.Drawing.Drawing2D.GraphicsPath())
         {
