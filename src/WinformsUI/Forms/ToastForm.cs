@@ -130,13 +130,13 @@ public class ToastForm : Form
         int iconWidth = 60; // 气泡宽度 + 边距
         int maxWidth = Math.Max(
             Math.Max(
-                lblTitle.Visible ? lblTitle.Width + iconWidth : 0,
+                lblTitle.Text.Length > 0 ? lblTitle.Width + iconWidth : 0,
                 lblMessage.Width + iconWidth
             ),
             300 // 最小宽度
         );
 
-        int heightContent = (lblTitle.Visible ? lblTitle.Height : 0)
+        int heightContent = (lblTitle.Text.Length > 0 ? lblTitle.Height : 0)
                             + lblMessage.Height
                             + 40;
 
