@@ -28,6 +28,9 @@ public class ToastForm : Form
         int nLeftRect, int nTopRect, int nRightRect,
         int nBottomRect, int nWidthEllipse, int nHeightEllipse);
 
+    [DllImport("Gdi32.dll")]
+    private static extern bool DeleteObject(System.IntPtr hObject);
+
     public ToastForm()
     {
         InitializeComponent();
@@ -60,11 +63,13 @@ public class ToastForm : Form
         Padding = new Padding(2);
 
         // 设置圆角
-        Region = Region.FromHrgn(CreateRoundRectRgn(
+        System.IntPtr roundRegion = CreateRoundRectRgn(
             0, 0,
             Width, Height,
             cornerRadius, cornerRadius
-        ));
+        );
+        Region = Region.FromHrgn(roundRegion);
+        DeleteObject(roundRegion);
     }
 
     private void PopulateContent(string message, string title, ToastType type)
@@ -118,11 +123,13 @@ public class ToastForm : Form
         Size = CalculateFormSize();
 
         // 重新设置圆角
-        Region = Region.FromHrgn(CreateRoundRectRgn(
+        System.IntPtr roundRegion = CreateRoundRectRgn(
             0, 0,
             Width, Height,
             cornerRadius, cornerRadius
-        ));
+        );
+        Region = Region.FromHrgn(roundRegion);
+        DeleteObject(roundRegion);
     }
 
     private Size CalculateFormSize()
