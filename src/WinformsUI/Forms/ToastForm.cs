@@ -317,6 +317,7 @@ public class ToastForm : Form
         this.btnClose.BackColor = Color.Transparent;
         this.btnClose.Size = new Size(24, 24);
         this.btnClose.Location = new Point(Width - 30, 8);
+        this.btnClose.Anchor = AnchorStyles.Top | AnchorStyles.Right;
         this.btnClose.Name = "btnClose";
         this.btnClose.TabIndex = 4;
         this.btnClose.UseVisualStyleBackColor = false;
