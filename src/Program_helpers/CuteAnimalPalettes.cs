@@ -243,7 +243,7 @@ namespace MultiDocWebView.ApplicationClasses.ProgramHelpers
         public static AnimalPalette ForAnimal(CuteAnimal animal)
         {
             if (animal == CuteAnimal.Cat)
-                return AnimalPalette.FromFur(ColorUtil.Hex("#F4B26A"));
+                return Map[CuteAnimal.Cat].Clone();
             return Map[animal].Clone();
         }
 
