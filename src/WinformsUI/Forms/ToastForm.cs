@@ -28,6 +28,9 @@ public class ToastForm : Form
         int nLeftRect, int nTopRect, int nRightRect,
         int nBottomRect, int nWidthEllipse, int nHeightEllipse);
 
+    [DllImport("Gdi32.dll")]
+    private static extern bool DeleteObject(System.IntPtr hObject);
+
     public ToastForm()
     {
         InitializeComponent();
@@ -60,11 +63,13 @@ public class ToastForm : Form
         Padding = new Padding(2);
 
         // 设置圆角
-        Region = Region.FromHrgn(CreateRoundRectRgn(
+        System.IntPtr roundRegion = CreateRoundRectRgn(
             0, 0,
             Width, Height,
             cornerRadius, cornerRadius
-        ));
+        );
+        Region = Region.FromHrgn(roundRegion);
+        DeleteObject(roundRegion);
     }
 
     private void PopulateContent(string message, string title, ToastType type)
@@ -118,11 +123,13 @@ public class ToastForm : Form
         Size = CalculateFormSize();
 
         // 重新设置圆角
-        Region = Region.FromHrgn(CreateRoundRectRgn(
+        System.IntPtr roundRegion = CreateRoundRectRgn(
             0, 0,
             Width, Height,
             cornerRadius, cornerRadius
-        ));
+        );
+        Region = Region.FromHrgn(roundRegion);
+        DeleteObject(roundRegion);
     }
 
     private Size CalculateFormSize()
@@ -130,13 +137,13 @@ public class ToastForm : Form
         int iconWidth = 60; // 气泡宽度 + 边距
         int maxWidth = Math.Max(
             Math.Max(
-                lblTitle.Visible ? lblTitle.Width + iconWidth : 0,
+                lblTitle.Text.Length > 0 ? lblTitle.Width + iconWidth : 0,
                 lblMessage.Width + iconWidth
             ),
             300 // 最小宽度
         );
 
-        int heightContent = (lblTitle.Visible ? lblTitle.Height : 0)
+        int heightContent = (lblTitle.Text.Length > 0 ? lblTitle.Height : 0)
                             + lblMessage.Height
                             + 40;
 
@@ -215,9 +222,9 @@ public class ToastForm : Form
         }
     }
 
-    protected override void OnPaint(PaintEventArgs e)
+    protected override void OnSizeChanged(EventArgs e)
     {
-        base.OnPaint(e);
+        base.OnSizeChanged(e);
 
         using (var path = new System.Drawing.Drawing2D.GraphicsPath())
         {
@@ -310,6 +317,7 @@ public class ToastForm : Form
         this.btnClose.BackColor = Color.Transparent;
         this.btnClose.Size = new Size(24, 24);
         this.btnClose.Location = new Point(Width - 30, 8);
+        this.btnClose.Anchor = AnchorStyles.Top | AnchorStyles.Right;
         this.btnClose.Name = "btnClose";
         this.btnClose.TabIndex = 4;
         this.btnClose.UseVisualStyleBackColor = false;
