@@ -114,6 +114,23 @@ namespace BRIRIBEX.Tests
             Assert.Equal("invalid api token", error.Error);
         }
 
+        [Fact]
+        public async Task RequestsSentAtOnceWithOtherPlatformsAndKeysEachCarryTheirOwnKey()
+        {
+            using var server = new ApiListener(r => (200, @"{""choices"":[{""index"":0,""message"":{""role"":""assistant"",""content"":""reply""}}]}"));
+            using var service = new ApiService();
+            var replies = await Task.WhenAll(Enumerable.Range(0, 40).Select(i => Task.Run(() => service.SendRequestToApiAsync(
+                "key" + i, Configuration("c", i % 2 == 0 ? "OpenAI" : "Anthropic", server.Url + (i % 2 == 0 ? "openai" : "anthropic"), "key" + i)))));
+
+            Assert.All(replies, r => Assert.True(r.IsSuccessful, r.Error));
+            Assert.Equal(40, server.Requests.Count);
+            Assert.All(server.Requests, r =>
+            {
+                string key = (string)r.Body["messages"][0]["content"];
+                Assert.Equal(r.Path == "/openai" ? ("Bearer " + key, null) : (null, key), (r.Headers["Authorization"], r.Headers["x-api-key"]));
+            });
+        }
+
         // ---- helpers ----
 
         internal static ApiConfiguration Configuration(string name, string platform, string url, string key, string tag = null) =>

@@ -123,19 +123,23 @@ namespace MultiDocWebView.ApplicationClasses
 
                 try
                 {
-                    // Configure headers based on platform
-                    ConfigureRequestHeaders(config.Platform, config.ApiKey);
-
                     // Prepare request body and parameters
+                    string requestBody;
+                    lock (conversation)
+                    {
+                        requestBody = CreateRequestBody(conversation, config);
+                    }
                     var content = new StringContent(
-                        CreateRequestBody(conversation, config),
+                        requestBody,
                         Encoding.UTF8,
                         "application/json");
 
                     var requestUrl = PrepareRequestUrl(config);
                     
-                    // Send request
-                    var response = await _httpClient.PostAsync(requestUrl, content);
+                    // Send request, with the headers of its platform on the request itself (the client is shared)
+                    var request = new HttpRequestMessage(HttpMethod.Post, requestUrl) { Content = content };
+                    ConfigureRequestHeaders(request.Headers, config.Platform, config.ApiKey);
+                    var response = await _httpClient.SendAsync(request);
                     var responseContent = await response.Content.ReadAsStringAsync();
 
                     if (!response.IsSuccessStatusCode)
@@ -192,7 +196,10 @@ namespace MultiDocWebView.ApplicationClasses
             if (!_conversationHistory.TryGetValue(conversationId, out var history))
                 return new List<MessageDto>();
 
-            return history.ToList(); // Return a copy to prevent modification
+            lock (history)
+            {
+                return history.ToList(); // Return a copy to prevent modification
+            }
         }
 
         /// <summary>
@@ -346,27 +353,27 @@ namespace MultiDocWebView.ApplicationClasses
                 throw new ArgumentException($"API Key is required for {config.Platform}", nameof(config.ApiKey));
         }
 
-        private void ConfigureRequestHeaders(string platform, string apiKey)
+        private void ConfigureRequestHeaders(HttpRequestHeaders headers, string platform, string apiKey)
         {
             // Clear any previous authorization headers
-            _httpClient.DefaultRequestHeaders.Clear();
-            _httpClient.DefaultRequestHeaders.Accept.Clear();
-            _httpClient.DefaultRequestHeaders.Accept.Add(
+            headers.Clear();
+            headers.Accept.Clear();
+            headers.Accept.Add(
                 new MediaTypeWithQualityHeaderValue("application/json"));
 
             switch (platform.ToLowerInvariant())
             {
                 case "openai":
-                    _httpClient.DefaultRequestHeaders.Authorization =
+                    headers.Authorization =
                         new AuthenticationHeaderValue("Bearer", apiKey);
                     break;
 
                 case "claude":
                 case "anthropic":
-                    _httpClient.DefaultRequestHeaders.Clear();
-                    _httpClient.DefaultRequestHeaders.Add("x-api-key", apiKey);
-                    _httpClient.DefaultRequestHeaders.Add("anthropic-version", "2023-06-01");
-                    _httpClient.DefaultRequestHeaders.Accept.Add(
+                    headers.Clear();
+                    headers.Add("x-api-key", apiKey);
+                    headers.Add("anthropic-version", "2023-06-01");
+                    headers.Accept.Add(
                         new MediaTypeWithQualityHeaderValue("application/json"));
                     break;
 
@@ -376,17 +383,17 @@ namespace MultiDocWebView.ApplicationClasses
                     break;
 
                 case "mistral":
-                    _httpClient.DefaultRequestHeaders.Authorization =
+                    headers.Authorization =
                         new AuthenticationHeaderValue("Bearer", apiKey);
                     break;
 
                 case "cohere":
-                    _httpClient.DefaultRequestHeaders.Add("Authorization", $"Bearer {apiKey}");
+                    headers.Add("Authorization", $"Bearer {apiKey}");
                     break;
 
                 default:
                     // For generic APIs, use the standard bearer token approach
-                    _httpClient.DefaultRequestHeaders.Add("Authorization", $"Bearer {apiKey}");
+                    headers.Add("Authorization", $"Bearer {apiKey}");
                     break;
             }
         }
