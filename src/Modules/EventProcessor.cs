@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using ApplicationClasses;
@@ -67,11 +68,11 @@ namespace MultiDocWebView.EventProcessing
                     // Wait before process
                     if (eventName == "NavigationCompleted" && item.Delay == 0)
                     {
-                        await Task.Delay(1000);
+                        await Task.Delay(1000, token);
                     }
                     else
                     {
-                        await Task.Delay(item.Delay * 1000);
+                        await Task.Delay(item.Delay * 1000, token);
                     }
                     await ProcessItem(processItem, token);
 
@@ -153,14 +154,36 @@ namespace MultiDocWebView.EventProcessing
             {
                 try
                 {
+                    // Each data entry goes as one argument, key=value
                     Process.Start(processItem.FilePath,
-                        string.Join("|", processItem.Data));
+                        string.Join(" ", processItem.Data.Select(pair => QuoteArgument(pair.Key + "=" + pair.Value))))?.Dispose();
                 }
                 catch (Exception ex)
                 {
                     Debug.WriteLine($"Error starting process: {ex.Message}");
                 }
             }
+        }
+
+        /// <summary>
+        /// Quotes an argument so that the started process reads it as one argument (the Windows command line rules)
+        /// </summary>
+        private static string QuoteArgument(string argument)
+        {
+            var quoted = new StringBuilder("\"");
+            int backslashes = 0;
+            foreach (char c in argument)
+            {
+                if (c == '\\')
+                {
+                    backslashes++;
+                    continue;
+                }
+                // Backslashes double only before a quote, which itself is escaped
+                quoted.Append('\\', c == '"' ? backslashes * 2 + 1 : backslashes).Append(c);
+                backslashes = 0;
+            }
+            return quoted.Append('\\', backslashes * 2).Append('"').ToString();
         }
 
         /// <summary>
