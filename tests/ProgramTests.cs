@@ -457,5 +457,33 @@ namespace BRIRIBEX.Tests
                 Assert.Empty(answering.Messages);
             });
         }
+
+        [Fact]
+        public void AProgramsNavigationAfterACancelledOneEndsOnItsOwnPage()
+        {
+            Ui.Run(() =>
+            {
+                using var form = new MainForm();
+                form.Show();
+                var tab = form.CreateWebContent(null, null);
+                Assert.True(Ui.WaitUntil(() => tab.WebView2.CoreWebView2 != null));
+                var page = new MultiDocWebView.ApplicationClasses.ProgramAPI.WebViewWrapperApi(tab.WebView2);
+
+                // Given up on before its page has loaded: with no synchronization context the cancelled Go ends at
+                // once, before the stand-in (whose pages load at once) raises the first page's events
+                var context = System.Threading.SynchronizationContext.Current;
+                System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+                using var cancel = new System.Threading.CancellationTokenSource();
+                var first = page.Go("https://example.org/first", -1, cancel.Token);
+                cancel.Cancel();
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+                Assert.True(first.IsCanceled);
+                string sourceWhenDone = null;
+                var second = page.Go("https://example.org/second")
+                    .ContinueWith(t => sourceWhenDone = tab.WebView2.CoreWebView2.Source, System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously);
+                Assert.True(Ui.WaitUntil(() => second.IsCompleted));
+                Assert.Equal("https://example.org/second", sourceWhenDone);
+            });
+        }
     }
 }

@@ -18,6 +18,8 @@ namespace MultiDocWebView.ApplicationClasses.ProgramAPI
         private readonly SemaphoreSlim _initializationLock = new SemaphoreSlim(1, 1);
 
         private TaskCompletionSource<bool> _currentNavigationCompletionSource;
+        // Navigations given up on (timed out or cancelled) whose completion is still to come
+        private int _abandonedNavigations;
         private bool _isInitialized;
         private bool _disposed;
         private readonly int _defaultTimeoutMs = 30000;
@@ -103,6 +105,13 @@ namespace MultiDocWebView.ApplicationClasses.ProgramAPI
 
                 lock (this) // Using lock for synchronous parts as this is an event handler
                 {
+                    // The late completion of a navigation given up on is not the current navigation's
+                    if (_abandonedNavigations > 0)
+                    {
+                        _abandonedNavigations--;
+                        return;
+                    }
+
                     tcs = _currentNavigationCompletionSource;
                     _currentNavigationCompletionSource = null;
                 }
@@ -166,7 +175,8 @@ namespace MultiDocWebView.ApplicationClasses.ProgramAPI
             }
             finally
             {
-                _initializationLock.Release();
+                if (!_disposed)
+                    _initializationLock.Release();
             }
         }
 
@@ -229,7 +239,11 @@ namespace MultiDocWebView.ApplicationClasses.ProgramAPI
                                 // Cancellation or timeout occurred
                                 lock (this)
                                 {
-                                    _currentNavigationCompletionSource = null;
+                                    if (_currentNavigationCompletionSource == tcs)
+                                    {
+                                        _currentNavigationCompletionSource = null;
+                                        _abandonedNavigations++;
+                                    }
                                 }
 
                                 if (timeoutCts.IsCancellationRequested && !cancellationToken.IsCancellationRequested)
@@ -257,7 +271,9 @@ namespace MultiDocWebView.ApplicationClasses.ProgramAPI
             }
             finally
             {
-                _navigationLock.Release();
+                // Dispose (which cancels the navigation) has disposed the lock already
+                if (!_disposed)
+                    _navigationLock.Release();
             }
         }
 
