@@ -262,6 +262,27 @@ namespace BRIRIBEX.Tests
         }
 
         [Fact]
+        public void AnInitializedEnhancedWebViewRefusesAnotherProfileAndKeepsItsOwn()
+        {
+            Ui.Run(() =>
+            {
+                using var form = StartMainForm();
+                var first = Path.Combine(GlobalVariable.DefaultWebProfileDir, "Enhanced 1");
+                var view = new MultiDocWebView.Controls.EnhancedWebView2 { UserProfileFolder = first };
+                form.Controls.Add(view);
+                var initializing = view.InitializeAsync();
+                Assert.True(Ui.WaitUntil(() => initializing.IsCompleted));
+
+                var switching = view.SwitchProfileAsync(Path.Combine(GlobalVariable.DefaultWebProfileDir, "Enhanced 2"));
+                Assert.True(Ui.WaitUntil(() => switching.IsCompleted));
+                Assert.IsType<System.InvalidOperationException>(switching.Exception?.InnerException);
+                Assert.Equal(first, view.UserProfileFolder);
+                Assert.Equal(first, view.CoreWebView2.Environment.UserDataFolder);
+                Assert.True(view.IsInitialized);
+            });
+        }
+
+        [Fact]
         public void TheTabMenuOpensDuplicatesAndClosesTabsAndCtrlF4ClosesOne()
         {
             Ui.Run(() =>

@@ -122,7 +122,8 @@ namespace MultiDocWebView.Controls
         }
 
         /// <summary>
-        /// Switch user profile and reinitialize WebView2
+        /// Switch user profile and initialize WebView2 with it. A control whose CoreWebView2 exists keeps the
+        /// environment it was created with: another profile then needs a new control.
         /// </summary>
         public async Task SwitchProfileAsync(string newProfileFolder)
         {
@@ -136,6 +137,12 @@ namespace MultiDocWebView.Controls
             if (string.Equals(_userProfileFolder, newProfileFolder, StringComparison.OrdinalIgnoreCase))
             {
                 return; // Already using this profile
+            }
+
+            // Fail before anything changes: the control's one environment can't be replaced
+            if (CoreWebView2 != null)
+            {
+                throw new InvalidOperationException("Failed to switch WebView2 profile: the control is already initialized with another profile.");
             }
 
             string currentUrl = _url;
