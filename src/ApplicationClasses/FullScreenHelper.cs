@@ -110,6 +110,16 @@ namespace MultiDocWebView.ApplicationClasses
                     content.DockHandler.FloatAt(floatingBounds);
                     Application.DoEvents();
                     floatWindow = content.DockHandler.FloatPane?.FloatWindow;
+
+                    // A content that had no float window: the one made here goes back to how FloatAt made it
+                    if (originalFloatWindow == null && floatWindow != null)
+                    {
+                        originalState.WindowState = floatWindow.WindowState;
+                        originalState.BorderStyle = floatWindow.FormBorderStyle;
+                        originalState.Bounds = floatWindow.Bounds;
+                        originalState.TopMost = floatWindow.TopMost;
+                        originalState.ShowInTaskbar = floatWindow.ShowInTaskbar;
+                    }
                 }
 
                 if (floatWindow != null)
