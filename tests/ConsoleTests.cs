@@ -248,6 +248,12 @@ namespace BRIRIBEX.Tests
                 var saved = System.Xml.Linq.XDocument.Load(layout).Root.Elements("Content")
                     .Select(e => (string)e.Attribute("PersistString")).ToList();
                 Assert.Equal(2, saved.Count(s => s == "MultiDocWebView.VariableContent|{\"Variable\":\"City\",\"Content\":\"Paris\",\"CreatedByProgram\":false}"));
+
+                // the tab's menu duplicates its own tab, though a tab a program opens became active while it was open
+                city.Activate();
+                form.CreateProgramContent(null, null);
+                MenuItem(city.TabPageContextMenuStrip.Items, "Duplicate Variable").PerformClick();
+                Assert.Equal(3, form.DockPanel.Contents.OfType<VariableContent>().Count(v => v.Variable == "City" && v.Content == "Paris"));
             });
         }
 
@@ -366,6 +372,12 @@ namespace BRIRIBEX.Tests
                 Assert.NotSame(editor, twin);
                 Assert.Equal(path, twin.FilePath);
                 Assert.Equal("class B {}", twin.Controls.OfType<RichTextBox>().Single().Text);
+
+                // the tab's menu duplicates its own tab, though a tab a program opens became active while it was open
+                editor.Activate();
+                form.CreateVariableContent(null, true);
+                MenuItem(editor.TabPageContextMenuStrip.Items, "Duplicate Plugin").PerformClick();
+                Assert.Equal(3, form.DockPanel.Contents.OfType<PluginContent>().Count(p => p.FilePath == path));
             });
         }
 

@@ -285,6 +285,21 @@ namespace BRIRIBEX.Tests
                 Click(copy, "Close All But This One");
                 Assert.Equal(new[] { copy }, Programs());
 
+                // a tab's menu acts on its own tab, though another tab (one a program opens) became active while it was open
+                copy.DockHandler.Activate();
+                form.CreateVariableContent(null, true);
+                Item(copy.TabPageContextMenuStrip.Items, "Duplicate Program").PerformClick();
+                Assert.Equal("class First {}", Code(Programs()[1]).Text);
+                copy.DockHandler.Activate();
+                form.CreateVariableContent(null, true);
+                Item(copy.TabPageContextMenuStrip.Items, "Close All But This One").PerformClick();
+                Assert.Equal(new[] { copy }, Programs());
+                Assert.Empty(form.DockPanel.Contents.OfType<VariableContent>());
+                copy.DockHandler.Activate();
+                form.CreateVariableContent(null, true);
+                Item(copy.TabPageContextMenuStrip.Items, "Close Tabs to The Right").PerformClick();
+                Assert.Empty(form.DockPanel.Contents.OfType<VariableContent>());
+
                 Click(copy, "Close");
                 Assert.Empty(form.DockPanel.Contents.OfType<ProgramContent>());
                 Assert.True(first.IsDisposed && copy.IsDisposed);

@@ -168,7 +168,7 @@ namespace WeifenLuo.WinFormsUI.Docking
             if (e.Button == MouseButtons.Left) ContentAt(e.Location)?.DockHandler.Activate();
         }
 
-        /// <summary>A right click on a tab makes its content active (tab menus act on DockPanel.ActiveContent),
+        /// <summary>A right click on a tab makes its content active (as DockPanel Suite does),
         /// then shows the content's TabPageContextMenuStrip.</summary>
         protected override void OnMouseUp(MouseEventArgs e)
         {

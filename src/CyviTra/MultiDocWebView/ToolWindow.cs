@@ -33,7 +33,7 @@ namespace MultiDocWebView
             menuItemClose.Click += (s, e) => this.DockHandler.Close();
             menuItemCloseAllButThisOne.Click += (s, e) =>
             {
-                var active = this.DockPanel.ActiveContent;
+                IDockContent active = this;
                 var pane = active?.DockHandler?.Pane;
 
                 if (pane == null)
@@ -48,7 +48,7 @@ namespace MultiDocWebView
             };
             closeTabsToTheRightToolStripMenuItem.Click += (s, e) =>
             {
-                var active = this.DockPanel.ActiveContent;
+                IDockContent active = this;
                 var pane = active?.DockHandler?.Pane;
 
                 if (pane == null)
@@ -89,7 +89,7 @@ namespace MultiDocWebView
         private void duplicateChatToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // This menu also sits on the tabs of other tool windows (the plugin explorer): only a chat prompt is duplicated
-            ChatPromptContent f = this.DockPanel.ActiveContent as ChatPromptContent;
+            ChatPromptContent f = this as ChatPromptContent;
 
             var parent = this.DockPanel.FindForm() as MainForm;
             if (parent != null && f != null)
@@ -218,7 +218,7 @@ namespace MultiDocWebView
             menuItemClose.Click += (s, e) => this.DockHandler.Close();
             menuItemCloseAllButThisOne.Click += (s, e) =>
             {
-                var active = this.DockPanel.ActiveContent;
+                IDockContent active = this;
                 var pane = active?.DockHandler?.Pane;
 
                 if (pane == null)
@@ -233,7 +233,7 @@ namespace MultiDocWebView
             };
             closeTabsToTheRightToolStripMenuItem.Click += (s, e) =>
             {
-                var active = this.DockPanel.ActiveContent;
+                IDockContent active = this;
                 var pane = active?.DockHandler?.Pane;
 
                 if (pane == null)
@@ -273,7 +273,7 @@ namespace MultiDocWebView
 
         private void duplicateChatToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ProgramContent f = this.DockPanel.ActiveContent as ProgramContent;
+            ProgramContent f = this as ProgramContent;
 
             var parent = this.DockPanel.FindForm() as MainForm;
             if (parent != null)
@@ -409,7 +409,7 @@ namespace MultiDocWebView
             menuItemClose.Click += (s, e) => this.DockHandler.Close();
             menuItemCloseAllButThisOne.Click += (s, e) =>
             {
-                var active = this.DockPanel.ActiveContent;
+                IDockContent active = this;
                 var pane = active?.DockHandler?.Pane;
 
                 if (pane == null)
@@ -424,7 +424,7 @@ namespace MultiDocWebView
             };
             closeTabsToTheRightToolStripMenuItem.Click += (s, e) =>
             {
-                var active = this.DockPanel.ActiveContent;
+                IDockContent active = this;
                 var pane = active?.DockHandler?.Pane;
 
                 if (pane == null)
@@ -452,7 +452,7 @@ namespace MultiDocWebView
 
         private void duplicateChatToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            PluginContent f = this.DockPanel.ActiveContent as PluginContent;
+            PluginContent f = this as PluginContent;
 
             var parent = this.DockPanel.FindForm() as MainForm;
             if (parent != null)
@@ -601,7 +601,7 @@ namespace MultiDocWebView
             menuItemClose.Click += (s, e) => this.DockHandler.Close();
             menuItemCloseAllButThisOne.Click += (s, e) =>
             {
-                var active = this.DockPanel.ActiveContent;
+                IDockContent active = this;
                 var pane = active?.DockHandler?.Pane;
 
                 if (pane == null)
@@ -616,7 +616,7 @@ namespace MultiDocWebView
             };
             closeTabsToTheRightToolStripMenuItem.Click += (s, e) =>
             {
-                var active = this.DockPanel.ActiveContent;
+                IDockContent active = this;
                 var pane = active?.DockHandler?.Pane;
 
                 if (pane == null)
@@ -644,7 +644,7 @@ namespace MultiDocWebView
 
         private void duplicateChatToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            VariableContent f = this.DockPanel.ActiveContent as VariableContent;
+            VariableContent f = this as VariableContent;
 
             var parent = this.DockPanel.FindForm() as MainForm;
             if (parent != null)

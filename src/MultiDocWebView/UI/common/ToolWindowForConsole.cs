@@ -38,7 +38,7 @@ namespace MultiDocWebView
             // Close all other tabs
             menuItemCloseAllButThisOne.Click += (s, e) =>
             {
-                var activeContent = DockPanel.ActiveContent;
+                IDockContent activeContent = this;
                 if (activeContent == null) return;
                 var pane = activeContent.DockHandler?.Pane;
                 if (pane == null) return;
@@ -55,7 +55,7 @@ namespace MultiDocWebView
             };
             closeTabsToTheRightToolStripMenuItem.Click += (s, e) =>
             {
-                var activeContent = DockPanel.ActiveContent;
+                IDockContent activeContent = this;
                 if (activeContent == null) return;
                 var pane = activeContent.DockHandler?.Pane;
                 if (pane == null) return;
@@ -88,7 +88,7 @@ namespace MultiDocWebView
         }
         private void duplicateChatToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            var current = this.DockPanel.ActiveContent as ConsoleContent;
+            var current = this as ConsoleContent;
             if (this.DockPanel.FindForm() is MainForm mainForm)
             {
                 mainForm.CreateConsoleContent(current.GetData(),true);
