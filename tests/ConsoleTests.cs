@@ -310,6 +310,14 @@ namespace BRIRIBEX.Tests
                 Assert.NotNull(Node(tree, "a.cs"));
                 Assert.False(File.Exists(Path.Combine(dir, "b.cs")));
 
+                // a folder pasted into itself is refused (its copy would be copied again, ever deeper)
+                string message = null;
+                Click(MenuOf(tree, Node(tree, "Lib")), "Copy");
+                using (Answer<DarkMessageBox>(box => { message = Label(box); box.Close(); }))
+                    Click(MenuOf(tree, Node(tree, "Lib")), "Paste");
+                Assert.Equal("Cannot paste a folder into itself.", message);
+                Assert.False(Directory.Exists(Path.Combine(dir, "Lib", "Lib")));
+
                 using (Answer<Form>(f => Prompt(f, "Rename", "c.cs")))
                     Click(MenuOf(tree, Node(tree, "Lib", "b.cs")), "Rename");
                 using (Answer<DarkMessageBox>(box => Descendants(box).OfType<Button>().Single(b => b.Text == "Yes").PerformClick()))

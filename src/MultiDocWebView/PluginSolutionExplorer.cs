@@ -16,6 +16,7 @@ namespace MultiDocWebView
         private string _clipboardPath;
         private bool _isCut;
         private TreeNode _cutNode;
+        private ContextMenuStrip _contextMenu;
         private FileSystemWatcher _fileSystemWatcher;
         private Dictionary<string, TreeNode> _nodeCache;
         private System.Threading.Timer _updateTimer;
@@ -622,7 +623,8 @@ namespace MultiDocWebView
 
         private void ShowContextMenu(TreeNode node, Point location, bool isFolder)
         {
-            var menu = new ContextMenuStrip();
+            _contextMenu?.Dispose();
+            var menu = _contextMenu = new ContextMenuStrip();
             NodeInfo nodeInfo = node.Tag as NodeInfo;
 
             if (isFolder)
@@ -874,6 +876,13 @@ namespace MultiDocWebView
 
                 if (isDirectory)
                 {
+                    if (destPath.StartsWith(sourcePath + Path.DirectorySeparatorChar))
+                    {
+                        DarkMessageBox.Show(this, "Cannot paste a folder into itself.", "Error",
+                            MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
+                    }
+
                     if (Directory.Exists(destPath))
                     {
                         DarkMessageBox.Show(this, "Folder already exists.", "Error",
