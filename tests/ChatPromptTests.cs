@@ -514,6 +514,7 @@ namespace BRIRIBEX.Tests
                     using var form = StartMainForm();
                     var menu = MenuItem(form.MainMenuStrip.Items, "&Chat Prompts");
                     string[] sorted = null;
+                    var okWithNone = DialogResult.OK;
                     WhenShown<ManageChatPromptForm>(manage =>
                     {
                         var list = Find<ListView>(manage, "lvChatPrompts");
@@ -543,12 +544,17 @@ namespace BRIRIBEX.Tests
                         Item("Answer").Selected = true;
                         WhenShown<DarkMessageBox>(confirm => confirm.DialogResult = DialogResult.Yes);
                         Find<Button>(manage, "btnDelete").PerformClick();
+                        // OK with none selected asks for one and leaves the form open to choose it
+                        WhenShown<DarkMessageBox>(note => note.DialogResult = DialogResult.OK);
+                        Find<Button>(manage, "btnOK").PerformClick();
+                        okWithNone = manage.DialogResult;
                         Item("Review").Selected = true;
                         Find<Button>(manage, "btnOK").PerformClick();
                     });
                     MenuItem(menu.DropDownItems, "Manage Chat Prompts…").PerformClick();
 
                     Assert.Equal(new[] { "Review", "Answer" }, sorted);
+                    Assert.Equal(DialogResult.None, okWithNone);
                     var saved = GlobalVariable.LoadChatPrompts().Single();
                     Assert.Equal(("Review", "Review this code carefully", "Code"), (saved.Name, saved.Prompt, saved.TagName));
                     var opened = form.DockPanel.Contents.OfType<ChatPromptContent>().Single();

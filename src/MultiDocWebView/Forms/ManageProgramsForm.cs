@@ -183,6 +183,8 @@ namespace MultiDocWebView.UI.Forms
                 int selectedIndex = hasSelection ? this.lvPrograms.SelectedIndices[0] : -1;
                 btnMoveUp.Enabled = hasSelection && selectedIndex > 0;
                 btnMoveDown.Enabled = hasSelection && selectedIndex < this.lvPrograms.Items.Count - 1;
+                buttonMoveUp.Enabled = btnMoveUp.Enabled;
+                buttonMoveDown.Enabled = btnMoveDown.Enabled;
 
                 // Update context menu items
                 if (moveUpToolStripMenuItem != null)
@@ -240,7 +242,7 @@ namespace MultiDocWebView.UI.Forms
 
         private void btnAdd_Click(object sender, EventArgs e)
         {
-            var form = new ProgramForm(null, existingTags);
+            using var form = new ProgramForm(null, existingTags);
             if (form.ShowDialog(this) == DialogResult.OK)
             {
                 var program = form.Program;
@@ -265,7 +267,7 @@ namespace MultiDocWebView.UI.Forms
             {
                 var selectedProgram = this.lvPrograms.SelectedItems[0].Tag as ProgramModel;
 
-                var form = new ProgramForm(selectedProgram, existingTags);
+                using var form = new ProgramForm(selectedProgram, existingTags);
                 if (form.ShowDialog(this) == DialogResult.OK)
                 {
                     var editedProgram = form.Program;
@@ -347,6 +349,7 @@ namespace MultiDocWebView.UI.Forms
         private void OKButton_Click(object sender, EventArgs e)
         {
             HandleProgramSelection();
+            if (this.lvPrograms.SelectedItems.Count == 0) return;
             DialogResult = DialogResult.OK;
             Close();
         }

@@ -108,7 +108,7 @@ namespace MultiDocWebView.UI.Forms
         // Button Event Handlers
         private void btnAdd_Click(object sender, EventArgs e)
         {
-            var form = new ChatPromptForm(null, existingTags);
+            using var form = new ChatPromptForm(null, existingTags);
             if (form.ShowDialog(this) == DialogResult.OK)
             {
                 if (form.ChatPrompt != null)
@@ -134,7 +134,7 @@ namespace MultiDocWebView.UI.Forms
                 var selectedPrompt = lvChatPrompts.SelectedItems[0].Tag as ChatPromptModel;
                 var originalName = selectedPrompt.Name;
 
-                var form = new ChatPromptForm(selectedPrompt, existingTags);
+                using var form = new ChatPromptForm(selectedPrompt, existingTags);
                 if (form.ShowDialog(this) == DialogResult.OK)
                 {
                     if (form.ChatPrompt != null)
@@ -239,6 +239,7 @@ namespace MultiDocWebView.UI.Forms
         private void OKButton_Click(object sender, EventArgs e)
         {
             HandleChatPromptSelection();
+            if (lvChatPrompts.SelectedItems.Count == 0) return;
             DialogResult = DialogResult.OK;
             Close();
         }
