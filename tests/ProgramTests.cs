@@ -98,6 +98,10 @@ namespace BRIRIBEX.Tests
                 Code(content).Text = "public class W { public void Main() { System.IO.File.WriteAllText(@\"" + written + "\", \"ran\"); } }";
                 Execute(content);
                 Assert.Equal("ran", File.ReadAllText(written));
+                // the Main of the first public class that has one, though another public class comes first
+                Code(content).Text = "public class V { } public class W { public void Main() { System.IO.File.WriteAllText(@\"" + written + "\", \"ran W\"); } }";
+                Execute(content);
+                Assert.Equal("ran W", File.ReadAllText(written));
 
                 Code(content).Text = "public class W { public void Main() { int x = \"no\"; } }";
                 Execute(content);

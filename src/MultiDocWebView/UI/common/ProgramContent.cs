@@ -130,7 +130,7 @@ namespace MultiDocWebView
                     Type targetType;
                     if (string.IsNullOrEmpty(className))
                     {
-                        targetType = assembly.GetTypes().FirstOrDefault(t => t.IsClass && t.IsPublic);
+                        targetType = assembly.GetTypes().Where(t => t.IsClass && t.IsPublic).OrderBy(t => t.GetMethod(methodName) == null).FirstOrDefault();
                     }
                     else
                     {
