@@ -181,6 +181,7 @@ namespace MultiDocWebView.UI.Components
             ITextServices ts = null;
 
             nint result = SendMessage(new HandleRef(rtb, rtb.Handle), EM_GETOLEINTERFACE, IntPtr.Zero, out ts);
+            if (ts == null) return;
             ts.OnTxPropertyBitsChange(TXTBIT.ALLOWBEEP, beepOn ? -1 : 0);
 
             // Don't forget to release the COM object
