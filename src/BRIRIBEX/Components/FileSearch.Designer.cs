@@ -49,7 +49,7 @@ namespace MultiDocWebView.UI.Components
             btnStartIndex.Enabled = false;
             btnCancel.Enabled = true;
             lstResults.Items.Clear();
-            indexedFiles.Clear();
+            indexedFiles = new List<FileEntry>();
             progressBar.Value = 0;
             lblStatus.Text = "Status: Indexing...";
 
@@ -104,6 +104,7 @@ namespace MultiDocWebView.UI.Components
 
                 this.Invoke((System.Windows.Forms.MethodInvoker)(() =>
                 {
+                    if (query != txtSearch.Text.Trim()) return;
                     lstResults.BeginUpdate();
                     lstResults.Items.Clear();
                     foreach (var item in results)
