@@ -87,7 +87,8 @@ public class RichTextBoxCodeCompleteExtension
         // 只有在文本长度增加且最后输入是有效字符时才触发补全
         if (_richTextBox.Text.Length > _lastTextLength)
         {
-            string newText = _richTextBox.Text.Substring(_lastTextLength);
+            int added = _richTextBox.Text.Length - _lastTextLength;
+            string newText = _richTextBox.Text.Substring(Math.Max(0, _richTextBox.SelectionStart - added), added);
             foreach (char c in newText)
             {
                 if (IsChineseCharacter(c))
