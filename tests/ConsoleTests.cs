@@ -248,6 +248,12 @@ namespace BRIRIBEX.Tests
                 var saved = System.Xml.Linq.XDocument.Load(layout).Root.Elements("Content")
                     .Select(e => (string)e.Attribute("PersistString")).ToList();
                 Assert.Equal(2, saved.Count(s => s == "MultiDocWebView.VariableContent|{\"Variable\":\"City\",\"Content\":\"Paris\",\"CreatedByProgram\":false}"));
+
+                // the tab's menu duplicates its own tab, though a tab a program opens became active while it was open
+                city.Activate();
+                form.CreateProgramContent(null, null);
+                MenuItem(city.TabPageContextMenuStrip.Items, "Duplicate Variable").PerformClick();
+                Assert.Equal(3, form.DockPanel.Contents.OfType<VariableContent>().Count(v => v.Variable == "City" && v.Content == "Paris"));
             });
         }
 
@@ -303,6 +309,14 @@ namespace BRIRIBEX.Tests
                 Assert.True(Ui.WaitUntil(() => Node(tree, "Lib", "a.cs") != null && Node(tree, "Lib", "b.cs") != null && Node(tree, "b.cs") == null));
                 Assert.NotNull(Node(tree, "a.cs"));
                 Assert.False(File.Exists(Path.Combine(dir, "b.cs")));
+
+                // a folder pasted into itself is refused (its copy would be copied again, ever deeper)
+                string message = null;
+                Click(MenuOf(tree, Node(tree, "Lib")), "Copy");
+                using (Answer<DarkMessageBox>(box => { message = Label(box); box.Close(); }))
+                    Click(MenuOf(tree, Node(tree, "Lib")), "Paste");
+                Assert.Equal("Cannot paste a folder into itself.", message);
+                Assert.False(Directory.Exists(Path.Combine(dir, "Lib", "Lib")));
 
                 using (Answer<Form>(f => Prompt(f, "Rename", "c.cs")))
                     Click(MenuOf(tree, Node(tree, "Lib", "b.cs")), "Rename");
@@ -366,6 +380,12 @@ namespace BRIRIBEX.Tests
                 Assert.NotSame(editor, twin);
                 Assert.Equal(path, twin.FilePath);
                 Assert.Equal("class B {}", twin.Controls.OfType<RichTextBox>().Single().Text);
+
+                // the tab's menu duplicates its own tab, though a tab a program opens became active while it was open
+                editor.Activate();
+                form.CreateVariableContent(null, true);
+                MenuItem(editor.TabPageContextMenuStrip.Items, "Duplicate Plugin").PerformClick();
+                Assert.Equal(3, form.DockPanel.Contents.OfType<PluginContent>().Count(p => p.FilePath == path));
             });
         }
 

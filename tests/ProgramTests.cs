@@ -98,6 +98,10 @@ namespace BRIRIBEX.Tests
                 Code(content).Text = "public class W { public void Main() { System.IO.File.WriteAllText(@\"" + written + "\", \"ran\"); } }";
                 Execute(content);
                 Assert.Equal("ran", File.ReadAllText(written));
+                // the Main of the first public class that has one, though another public class comes first
+                Code(content).Text = "public class V { } public class W { public void Main() { System.IO.File.WriteAllText(@\"" + written + "\", \"ran W\"); } }";
+                Execute(content);
+                Assert.Equal("ran W", File.ReadAllText(written));
 
                 Code(content).Text = "public class W { public void Main() { int x = \"no\"; } }";
                 Execute(content);
@@ -284,6 +288,21 @@ namespace BRIRIBEX.Tests
                 Click(first, "New Program");
                 Click(copy, "Close All But This One");
                 Assert.Equal(new[] { copy }, Programs());
+
+                // a tab's menu acts on its own tab, though another tab (one a program opens) became active while it was open
+                copy.DockHandler.Activate();
+                form.CreateVariableContent(null, true);
+                Item(copy.TabPageContextMenuStrip.Items, "Duplicate Program").PerformClick();
+                Assert.Equal("class First {}", Code(Programs()[1]).Text);
+                copy.DockHandler.Activate();
+                form.CreateVariableContent(null, true);
+                Item(copy.TabPageContextMenuStrip.Items, "Close All But This One").PerformClick();
+                Assert.Equal(new[] { copy }, Programs());
+                Assert.Empty(form.DockPanel.Contents.OfType<VariableContent>());
+                copy.DockHandler.Activate();
+                form.CreateVariableContent(null, true);
+                Item(copy.TabPageContextMenuStrip.Items, "Close Tabs to The Right").PerformClick();
+                Assert.Empty(form.DockPanel.Contents.OfType<VariableContent>());
 
                 Click(copy, "Close");
                 Assert.Empty(form.DockPanel.Contents.OfType<ProgramContent>());
