@@ -392,6 +392,13 @@ namespace BRIRIBEX.Tests
                     Assert.True(Ui.WaitUntil(() => core.ExecutedScripts.Count == 2));
                     Assert.Contains("/*PRE*/", core.ExecutedScripts[0]);
                     Assert.Contains("/*POST*/", core.ExecutedScripts[1]);
+
+                    // A script handed while another still runs: ExecuteScriptAsync returns once the page has run it
+                    var item = new TriggerEventProcessItemModel { ChannelSwitch = tab.IsChannelSwitchChecked };
+                    var first = tab.ExecuteScriptAsync("/*FIRST*/", item, CancellationToken.None);
+                    var second = tab.ExecuteScriptAsync("/*SECOND*/", item, CancellationToken.None);
+                    Assert.True(Ui.WaitUntil(() => second.IsCompleted));
+                    Assert.Contains(core.ExecutedScripts, s => s.Contains("/*SECOND*/"));
                 }
                 finally
                 {
@@ -436,6 +443,13 @@ namespace BRIRIBEX.Tests
                 Assert.Equal("question|it's 42", answered);
                 Assert.True(Ui.WaitUntil(() => core.ExecutedScripts.Any(s => s.Contains("save('it\\'s 42')"))));
                 Assert.Empty(process.ProcessQueue);
+
+                // A script queued for NewWindowRequested gets the address the page asked for, not the page's own
+                File.WriteAllText(script, "open('^URL^')");
+                process.ProcessQueue.Enqueue(new SendEvent { EventName = "NewWindowRequested", FilePath = script });
+                core.RaiseNewWindowRequested("https://example.net/second");
+                Assert.True(Ui.WaitUntil(() => core.ExecutedScripts.Any(s => s.Contains("open("))));
+                Assert.Contains(core.ExecutedScripts, s => s.Contains("open('https://example.net/second')"));
                 File.Delete(script);
             });
         }

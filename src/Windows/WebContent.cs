@@ -1551,7 +1551,9 @@ namespace MultiDocWebView
                 _eventProcessor = new EventProcessor(this);
             }
 
-            processModel.Data["Url"] = _webView?.Source?.ToString();
+            // A new window's event keeps the address it asked for (ProcessNewWindowRequested sets it)
+            if (eventName != "NewWindowRequested")
+                processModel.Data["Url"] = _webView?.Source?.ToString();
 
             await _eventProcessor.ProcessSpecificEvents(processModel, eventName, token);
         }
@@ -1591,13 +1593,23 @@ namespace MultiDocWebView
 
         private Task QueueScript(string script)
         {
+            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
             _scriptQueue.Enqueue(async () =>
             {
-                await Script(script);
+                try
+                {
+                    await Script(script);
+                    done.SetResult(true);
+                }
+                catch (Exception ex)
+                {
+                    done.SetException(ex);
+                    throw;
+                }
             });
 
             _ = ProcessQueue();
-            return Task.CompletedTask;
+            return done.Task;
         }
 
         private async Task ProcessQueue()
