@@ -71,13 +71,15 @@ namespace MultiDocWebView.UI.AttachManagerForms
       return out;
   }
 
+  // A name the page showed before (in earlier chat history, say) is no sign: it must show up once more.
+  const before = FILES.map(f => (document.body.innerText || '').split(f.name).length - 1);
   // The ONLY reliable success signal: every file name shows up in the composer.
   async function confirmAttached(timeoutMs) {
       const names = FILES.map(f => f.name);
       const start = Date.now();
       while (Date.now() - start < timeoutMs) {
           const text = document.body.innerText || '';
-          if (names.every(n => text.includes(n))) return true;
+          if (names.every((n, i) => text.split(n).length - 1 > before[i])) return true;
           await wait(80);
       }
       return false;
@@ -102,6 +104,7 @@ namespace MultiDocWebView.UI.AttachManagerForms
       const target = pickDropTarget();
       if (!target) return 'no-target';
       log.push('drop target: ' + describeEl(target));
+      let taken = false;
       try {
           const files = buildFiles();
           const dt = new DataTransfer();
@@ -113,13 +116,13 @@ namespace MultiDocWebView.UI.AttachManagerForms
           fire('dragenter');
           fire('dragover');
           await wait(80);
-          fire('drop');
+          taken = !fire('drop'); // a drop handler that takes the files cancels the event
           fire('dragleave');
       } catch (e) {
           log.push('drop err: ' + e.message);
           return 'error';
       }
-      return (await confirmAttached(8000)) ? 'confirmed' : 'dispatched';
+      return (await confirmAttached(8000)) ? 'confirmed' : taken ? 'dispatched' : 'not-taken';
   }
 
   // FALLBACK - set files on the FIRST input that accepts them, then stop.
@@ -169,7 +172,7 @@ namespace MultiDocWebView.UI.AttachManagerForms
           return report('OK: attached ' + FILES.length + ' file(s) via drag-and-drop');
 
       // 2) Only if the drop did not land, fall back to the file input.
-      const inp = await tryFileInput();
+      const inp = drop === 'dispatched' ? 'skipped' : await tryFileInput();
       if (inp === 'confirmed')
           return report('OK: attached ' + FILES.length + ' file(s) via file input');
 
@@ -221,12 +224,14 @@ function deepQueryAll(selector) {
     return out;
 }
 
+// A name the page showed before (in earlier chat history, say) is no sign: it must show up once more.
+const before = FILES.map(f => (document.body.innerText || '').split(f.name).length - 1);
 async function confirmAttached(timeoutMs) {
     const names = FILES.map(f => f.name);
     const start = Date.now();
     while (Date.now() - start < timeoutMs) {
         const text = document.body.innerText || '';
-        if (names.every(n => text.includes(n))) return true;
+        if (names.every((n, i) => text.split(n).length - 1 > before[i])) return true;
         await wait(80);
     }
     return false;
@@ -307,12 +312,14 @@ try {
                 });
             }
 
+            // A name the page showed before (in earlier chat history, say) is no sign: it must show up once more.
+            const before = FILES.map(f => (document.body.innerText || '').split(f.name).length - 1);
             async function confirmAttached(timeoutMs) {
                 const names = FILES.map(f => f.name);
                 const start = Date.now();
                 while (Date.now() - start < timeoutMs) {
                     const text = document.body.innerText || '';
-                    if (names.every(n => text.includes(n))) return true;
+                    if (names.every((n, i) => text.split(n).length - 1 > before[i])) return true;
                     await wait(80);
                 }
                 return false;
@@ -412,12 +419,14 @@ try {
       return null;
   }
 
+  // A name the page showed before (in earlier chat history, say) is no sign: it must show up once more.
+  const before = FILES.map(f => (document.body.innerText || '').split(f.name).length - 1);
   async function confirmAttached(timeoutMs) {
       const names = FILES.map(f => f.name);
       const start = Date.now();
       while (Date.now() - start < timeoutMs) {
           const text = document.body.innerText || '';
-          if (names.every(n => text.includes(n))) return true;
+          if (names.every((n, i) => text.split(n).length - 1 > before[i])) return true;
           await wait(150);
       }
       return false;
