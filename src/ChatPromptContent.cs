@@ -1154,6 +1154,8 @@ public class ChatPromptContent : ToolWindow
     {
         if (!await _chatSentLock.WaitAsync(0))
         {
+            // A send is still running: cancel it, then wait for it to end
+            _chatSentCts?.Cancel();
             await _chatSentLock.WaitAsync();
         }
 

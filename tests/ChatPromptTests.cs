@@ -265,7 +265,16 @@ namespace BRIRIBEX.Tests
                 Find<CheckBox>(prompt, "stylishToggleButtonToggleClear").Checked = true;
                 Click(prompt, "stylishButtonSendAll");
                 Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 2));
-                Assert.Equal("", box.Text);
+                Assert.True(Ui.WaitUntil(() => box.Text == ""));
+
+                // Send clicked again while a send runs: the running one is cancelled, not finished and then sent again
+                Find<CheckBox>(prompt, "stylishToggleButtonToggleClear").Checked = false;
+                box.Text = "again";
+                Click(prompt, "stylishButtonSendAll");
+                Click(prompt, "stylishButtonSendAll");
+                Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 4 && Scripts(two).Count >= 3));
+                Ui.WaitUntil(() => false, 300);
+                Assert.Equal(3, Scripts(two).Count);
             });
         }
 
