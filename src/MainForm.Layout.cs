@@ -83,12 +83,20 @@ namespace MultiDocWebView
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine("Error restoring the layout: " + ex.Message);
+                DarkMessageBox.Show(this, $"The layout could not be restored from {stateFile}: {ex.Message}", "Layout", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
 
+        // A name is a state in the workspace folder, or the full path (without the extension) of one elsewhere
         private static string StateFile(string name)
         {
             return Path.Combine(GlobalVariable.DefaultWorkspaceDir, name + ".briribex");
+        }
+
+        private static string StateName(string fileName)
+        {
+            string path = Path.ChangeExtension(fileName, null);
+            return Path.GetDirectoryName(path) == GlobalVariable.DefaultWorkspaceDir ? Path.GetFileName(path) : path;
         }
 
         public void SaveState(string name)
@@ -118,7 +126,7 @@ namespace MultiDocWebView
             Directory.CreateDirectory(GlobalVariable.DefaultWorkspaceDir);
             using var dialog = new SaveFileDialog { InitialDirectory = GlobalVariable.DefaultWorkspaceDir, Filter = "BRIRIBEX state (*.briribex)|*.briribex", DefaultExt = "briribex" };
             if (dialog.ShowDialog(this) == DialogResult.OK)
-                SaveState(Path.GetFileNameWithoutExtension(dialog.FileName));
+                SaveState(StateName(dialog.FileName));
         }
 
         private void loadStateToolStripMenuItem_Click(object sender, EventArgs e)
@@ -126,7 +134,7 @@ namespace MultiDocWebView
             Directory.CreateDirectory(GlobalVariable.DefaultWorkspaceDir);
             using var dialog = new OpenFileDialog { InitialDirectory = GlobalVariable.DefaultWorkspaceDir, Filter = "BRIRIBEX state (*.briribex)|*.briribex" };
             if (dialog.ShowDialog(this) == DialogResult.OK)
-                LoadState(Path.GetFileNameWithoutExtension(dialog.FileName));
+                LoadState(StateName(dialog.FileName));
         }
     }
 }

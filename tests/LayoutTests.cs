@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -76,6 +77,54 @@ namespace BRIRIBEX.Tests
                 Assert.DoesNotContain(recent.DropDownItems.OfType<ToolStripMenuItem>(), i => i.Text == "work");
                 Assert.Equal("Kept", Only<VariableContent>(form).Variable);
             });
+        }
+
+        [Fact]
+        public void SaveAndLoadStateUseTheFileTheDialogNamesOutsideTheWorkspaceFolder()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            var file = Path.Combine(folder, "mine.briribex");
+            Ui.Run(() =>
+            {
+                using var form = Start();
+                ToolStripMenuItem Item(string text) => form.MainMenuStrip.Items.OfType<ToolStripMenuItem>()
+                    .SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).Single(i => i.Text == text);
+                form.CreateVariableContent(new VariableContentPersistData { Variable = "Mine", Content = "1" }, true);
+                using (AnswerFileDialogs(file))
+                    Item("Save State…").PerformClick();
+                Assert.True(File.Exists(file));
+                Assert.False(File.Exists(Path.Combine(GlobalVariable.DefaultWorkspaceDir, "mine.briribex")));
+
+                form.CreateVariableContent(new VariableContentPersistData { Variable = "Later", Content = "2" }, true);
+                using (AnswerFileDialogs(file))
+                    Item("Load State…").PerformClick();
+                Assert.Equal("Mine", Only<VariableContent>(form).Variable);
+            });
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>Until disposed, types the path into each file dialog's file name box and presses Save or Open;
+        /// closes the message boxes.</summary>
+        private static Timer AnswerFileDialogs(string path)
+        {
+            IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+            var answered = new HashSet<Form>();
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+                {
+                    if (dialog is DarkMessageBox) dialog.Close();
+                    else if (answered.Add(dialog))
+                    {
+                        All(dialog).OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                        All(dialog).OfType<Button>().Single(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+                    }
+                }
+            };
+            timer.Start();
+            return timer;
         }
     }
 }
