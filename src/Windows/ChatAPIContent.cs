@@ -92,6 +92,8 @@ namespace MultiDocWebView
             catch (Exception ex)
             {
                 Debug.WriteLine("Failed to initialize the API chat page: " + ex.Message);
+                DarkMessageBox.Show("Failed to initialize the API chat page: " + ex.Message, "API Chat",
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
