@@ -186,10 +186,23 @@ namespace MultiDocWebView.UI.Forms
                 }
                 else if (Directory.Exists(item.Path))
                 {
-                    files.AddRange(Directory.EnumerateFiles(item.Path, "*", SearchOption.AllDirectories).Where(IsAllowedType));
+                    files.AddRange(ReadableFiles(item.Path).Where(IsAllowedType));
                 }
             }
             return files.Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+        }
+
+        /// <summary>The files in the folder and in its subfolders, leaving out the subfolders that can't be read.</summary>
+        private static List<string> ReadableFiles(string folder)
+        {
+            try
+            {
+                return Directory.GetFiles(folder).Concat(Directory.GetDirectories(folder).SelectMany(ReadableFiles)).ToList();
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return new List<string>();
+            }
         }
 
         private async void buttonAttach_Click(object sender, EventArgs e)
