@@ -465,6 +465,17 @@ namespace BRIRIBEX.Tests
                 Assert.Contains("name: 'run.log'", Scripts(one)[0]);
                 Assert.Empty(Scripts(channel2));
                 Find<Button>(attachments, "buttonClear").PerformClick();
+
+                // A file of an attached folder that can't be read (here a link to nothing) is left out; the others go
+                var sub = Path.Combine(folder, "sub");
+                Directory.CreateDirectory(sub);
+                File.WriteAllText(Path.Combine(sub, "kept.txt"), "kept");
+                System.Diagnostics.Process.Start("ln", "-s " + Path.Combine(folder, "none") + " " + Path.Combine(sub, "gone.txt")).WaitForExit();
+                Assert.True(attachments.TryAdd(AttachmentType.Folder, sub));
+                Find<Button>(attachments, "buttonAttach").PerformClick();
+                Assert.True(Ui.WaitUntil(() => Scripts(one).Count == 2));
+                Assert.Contains("name: 'kept.txt'", Scripts(one)[1]);
+                Assert.DoesNotContain("gone.txt", Scripts(one)[1]);
             });
             Directory.Delete(folder, true);
         }

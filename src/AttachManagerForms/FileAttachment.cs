@@ -517,7 +517,15 @@ try {
             {
                 string name = Path.GetFileName(filePath);
                 string mime = GetMimeType(filePath);
-                byte[] bytes = File.ReadAllBytes(filePath);
+                byte[] bytes;
+                try
+                {
+                    bytes = File.ReadAllBytes(filePath);
+                }
+                catch (System.Exception ex) when (ex is IOException || ex is System.UnauthorizedAccessException)
+                {
+                    continue; // a file that can't be read (gone, locked, no rights) is left out
+                }
                 string b64 = System.Convert.ToBase64String(bytes);
                 sb.Append("    { name: '" + JsEncode(name) + "'");
                 sb.Append(", type: '" + JsEncode(mime) + "'");
