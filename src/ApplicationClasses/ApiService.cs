@@ -355,9 +355,6 @@ namespace MultiDocWebView.ApplicationClasses
 
         private void ConfigureRequestHeaders(HttpRequestHeaders headers, string platform, string apiKey)
         {
-            // Clear any previous authorization headers
-            headers.Clear();
-            headers.Accept.Clear();
             headers.Accept.Add(
                 new MediaTypeWithQualityHeaderValue("application/json"));
 

@@ -39,7 +39,6 @@ namespace MultiDocWebView
             menuItemCloseAllButThisOne.Click += (s, e) =>
             {
                 IDockContent activeContent = this;
-                if (activeContent == null) return;
                 var pane = activeContent.DockHandler?.Pane;
                 if (pane == null) return;
 
@@ -56,7 +55,6 @@ namespace MultiDocWebView
             closeTabsToTheRightToolStripMenuItem.Click += (s, e) =>
             {
                 IDockContent activeContent = this;
-                if (activeContent == null) return;
                 var pane = activeContent.DockHandler?.Pane;
                 if (pane == null) return;
 
