@@ -1282,7 +1282,8 @@ public class ChatPromptContent : ToolWindow
             channelSwitch = channelSwitchChecked,
             ProcessQueue = new Queue<SendEvent>(selectedSendModel?.TriggerEvent ?? Enumerable.Empty<SendEvent>())
         };
-        if (processSetup.ProcessQueue.Count > 0) sentTriggered = true;
+        // Events at Start run with no browser; the others are sent only through a tab that takes the chat
+        if (processSetup.ProcessQueue.FirstOrDefault()?.EventName == "Start") sentTriggered = true;
         processSetup.Data["Text"] = chatText;
         processSetup.Data["Url"] = null;
         processSetup.Data["Message"] = null;

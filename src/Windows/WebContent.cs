@@ -1477,7 +1477,8 @@ namespace MultiDocWebView
 
                 await ProcessSpecificEvents(_processModel, "ChatSent", token);
 
-                return true;
+                // Sent only where the scripts run: CHAT ON, on the sender's channel
+                return IsChatChecked && IsChannelSwitchChecked == triggerEventProcessModel.channelSwitch;
             }
             catch (OperationCanceledException)
             {
