@@ -22,14 +22,24 @@ namespace MultiDocWebView.ApplicationClasses
     {
         private readonly HttpClient _httpClient;
         private readonly ConcurrentDictionary<string, List<MessageDto>> _conversationHistory;
-        private readonly SemaphoreSlim _rateLimitingSemaphore;
+        private SemaphoreSlim _rateLimitingSemaphore;
+        private int _maxConcurrentRequests = 10;
         private readonly bool _ownsHttpClient;
         private bool _disposed;
 
         /// <summary>
         /// Maximum number of concurrent API requests allowed (for rate limiting)
         /// </summary>
-        public int MaxConcurrentRequests { get; set; } = 10;
+        public int MaxConcurrentRequests
+        {
+            get => _maxConcurrentRequests;
+            set
+            {
+                _maxConcurrentRequests = value;
+                // Requests under way release the semaphore they took; the next ones wait on one of the new size
+                _rateLimitingSemaphore = new SemaphoreSlim(value, value);
+            }
+        }
 
         /// <summary>
         /// Creates a new API service instance
@@ -39,7 +49,7 @@ namespace MultiDocWebView.ApplicationClasses
             _httpClient = new HttpClient();
             _ownsHttpClient = true;
             _conversationHistory = new ConcurrentDictionary<string, List<MessageDto>>();
-            _rateLimitingSemaphore = new SemaphoreSlim(10, 10);
+            _rateLimitingSemaphore = new SemaphoreSlim(_maxConcurrentRequests, _maxConcurrentRequests);
 
             // Configure the HttpClient
             ConfigureHttpClient();
@@ -113,14 +123,17 @@ namespace MultiDocWebView.ApplicationClasses
                 var conversation = _conversationHistory.GetOrAdd(conversationId, _ => new List<MessageDto>());
 
                 // Add the user message to conversation history
+                var userMessage = new MessageDto { Role = "user", Content = prompt };
                 lock (conversation)
                 {
-                    conversation.Add(new MessageDto { Role = "user", Content = prompt });
+                    conversation.Add(userMessage);
                 }
 
                 // Apply rate limiting
-                await _rateLimitingSemaphore.WaitAsync();
+                var rateLimitingSemaphore = _rateLimitingSemaphore;
+                await rateLimitingSemaphore.WaitAsync();
 
+                ApiResponse result = null;
                 try
                 {
                     // Prepare request body and parameters
@@ -148,7 +161,7 @@ namespace MultiDocWebView.ApplicationClasses
                     }
 
                     // Process and extract the model's response
-                    var result = ProcessSuccessfulResponse(responseContent, config.Platform, conversation, conversationId);
+                    result = ProcessSuccessfulResponse(responseContent, config.Platform, conversation, conversationId);
                     
                     stopwatch.Stop();
                     result.ResponseTime = stopwatch.ElapsedMilliseconds;
@@ -157,8 +170,17 @@ namespace MultiDocWebView.ApplicationClasses
                 }
                 finally
                 {
+                    // A prompt that got no reply leaves the history, so that a retry does not send it twice
+                    if (result?.IsSuccessful != true)
+                    {
+                        lock (conversation)
+                        {
+                            conversation.Remove(userMessage);
+                        }
+                    }
+
                     // Release the semaphore for rate limiting
-                    _rateLimitingSemaphore.Release();
+                    rateLimitingSemaphore.Release();
                 }
             }
             catch (OperationCanceledException)
