@@ -242,8 +242,6 @@ namespace MultiDocWebView.ApplicationClasses.ProgramHelpers
         /// <summary>Return the curated palette for <paramref name="animal"/>.</summary>
         public static AnimalPalette ForAnimal(CuteAnimal animal)
         {
-            if (animal == CuteAnimal.Cat)
-                return Map[CuteAnimal.Cat].Clone();
             return Map[animal].Clone();
         }
 
