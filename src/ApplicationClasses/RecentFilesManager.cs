@@ -48,15 +48,15 @@ namespace MultiDocWebView.ApplicationClasses
 
         private void ScanFiles()
         {
-            var lstIndexToDelete = new List<string>();
+            var missingStates = new List<string>();
             foreach (var state in _recentFiles)
             {
                 if (!System.IO.File.Exists(System.IO.Path.Combine(GlobalVariable.DefaultWorkspaceDir, state + ".briribex")))
                 {
-                    lstIndexToDelete.Add(state);
+                    missingStates.Add(state);
                 }
             }
-            foreach (var state in lstIndexToDelete)
+            foreach (var state in missingStates)
             {
                 _recentFiles.Remove(state);
             }
