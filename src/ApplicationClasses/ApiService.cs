@@ -292,14 +292,14 @@ namespace MultiDocWebView.ApplicationClasses
                 int messagesRemoved = 0;
                 
                 // Messages that may be removed (all, or all but system messages)
-                var systemMessages = preserveSystemMessages 
+                var removableMessages = preserveSystemMessages 
                     ? messages.Where(m => m.Role != "system").ToList()
                     : messages.ToList();
                 
-                while (totalTokens > maxTokens && systemMessages.Count > 0)
+                while (totalTokens > maxTokens && removableMessages.Count > 0)
                 {
-                    var oldestMessageInHistory = systemMessages[0];
-                    systemMessages.RemoveAt(0);
+                    var oldestMessageInHistory = removableMessages[0];
+                    removableMessages.RemoveAt(0);
                     
                     // Subtract from our token count
                     int messageTokens = EstimateTokenCount(oldestMessageInHistory.Content);
