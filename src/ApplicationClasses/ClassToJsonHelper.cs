@@ -16,8 +16,8 @@ namespace ApplicationClasses {
                 if(!File.Exists(filePath)) {
                     return new T();
                 }
-                string v = File.ReadAllText(filePath);
-                return JsonConvert.DeserializeObject<T>(v, settings);
+                string json = File.ReadAllText(filePath);
+                return JsonConvert.DeserializeObject<T>(json, settings);
             } catch(Exception ex) {
                 throw new Exception("Could not load from file.", ex);
             }
