@@ -137,8 +137,7 @@ namespace MultiDocWebView.EventProcessing
             // Combine with AppFolder if relative path
             if (!Path.IsPathRooted(processItem.FilePath))
             {
-                string combinedPath = Path.Combine(GlobalVariable.AppFolder(), processItem.FilePath);
-                processItem.FilePath = combinedPath;
+                processItem.FilePath = Path.Combine(GlobalVariable.AppFolder(), processItem.FilePath);
             }
 
             // Process file or directory
