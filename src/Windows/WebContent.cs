@@ -678,16 +678,16 @@ namespace MultiDocWebView
 
         private async void CustomItem_CustomItemSelected(object sender, object e)
         {
-            var ef = new ExportFileForm();
-            await ef.StartDownloadDeepSeekCodeAsync(true, WebView2);
-            ef.Show(this);
+            var exportFileForm = new ExportFileForm();
+            await exportFileForm.StartDownloadDeepSeekCodeAsync(true, WebView2);
+            exportFileForm.Show(this);
         }
 
         private async void CustomItem_CustomItemSelected2(object sender, object e)
         {
-            var ef = new ExportFileForm();
-            await ef.StartDownloadDeepSeekCodeAsync(false, WebView2);
-            ef.Show(this);
+            var exportFileForm = new ExportFileForm();
+            await exportFileForm.StartDownloadDeepSeekCodeAsync(false, WebView2);
+            exportFileForm.Show(this);
         }
 
         private void RemoveMenuItemByName(IList<CoreWebView2ContextMenuItem> menuItems, string nameToRemove)
@@ -796,10 +796,10 @@ namespace MultiDocWebView
             DebugEvent("CoreWebView2_WebMessageReceived");
             try
             {
-                var cwv = sender as CoreWebView2;
+                var coreWebView = sender as CoreWebView2;
 
-                var json = JsonConvert.DeserializeObject<AIChatMessage>(e.WebMessageAsJson);
-                switch (json.type)
+                var message = JsonConvert.DeserializeObject<AIChatMessage>(e.WebMessageAsJson);
+                switch (message.type)
                 {
                     case "SendAll":
                         await ProcessEvent("WebMessageReceived");
@@ -810,7 +810,7 @@ namespace MultiDocWebView
                         break;
                 }
 
-                var result = await AIResponded_WebMessageReceived(cwv, e);
+                var result = await AIResponded_WebMessageReceived(coreWebView, e);
 
                 if (!string.IsNullOrEmpty(result))
                 {
@@ -1706,16 +1706,16 @@ namespace MultiDocWebView
 
         private async void downloadLastChatFilesStripMenuItem_Click(object sender, EventArgs e)
         {
-            var ef = new ExportFileForm();
-            await ef.StartDownloadDeepSeekCodeAsync(true, WebView2);
-            ef.Show(this);
+            var exportFileForm = new ExportFileForm();
+            await exportFileForm.StartDownloadDeepSeekCodeAsync(true, WebView2);
+            exportFileForm.Show(this);
         }
 
         private async void downloadAllCodeFilesToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            var ef = new ExportFileForm();
-            await ef.StartDownloadDeepSeekCodeAsync(false, WebView2);
-            ef.Show(this);
+            var exportFileForm = new ExportFileForm();
+            await exportFileForm.StartDownloadDeepSeekCodeAsync(false, WebView2);
+            exportFileForm.Show(this);
         }
 
         private void buttonBookmark_Click(object sender, EventArgs e)
