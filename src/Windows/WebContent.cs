@@ -307,7 +307,7 @@ namespace MultiDocWebView
             AttachButtonEvents();
             AttachMenuItemEvents();
             KeyPreview = true;
-            KeyDown += MainForm_KeyDown;
+            KeyDown += WebContent_KeyDown;
             VisibleChanged += WebContent_VisibleChanged;
 
             _ = InitializeWebViewSafeAsync();
@@ -506,9 +506,9 @@ namespace MultiDocWebView
             }
         }
 
-        private void MainForm_KeyDown(object sender, KeyEventArgs e)
+        private void WebContent_KeyDown(object sender, KeyEventArgs e)
         {
-            DebugEvent("MainForm_KeyDown", $"Key={e.KeyCode}");
+            DebugEvent("WebContent_KeyDown", $"Key={e.KeyCode}");
             if (e.KeyCode == Keys.F4 && e.Control)
             {
                 Close();
@@ -664,7 +664,7 @@ namespace MultiDocWebView
                 null,
                 CoreWebView2ContextMenuItemKind.Command
             );
-            saveAllCodeItem.CustomItemSelected += CustomItem_CustomItemSelected2;
+            saveAllCodeItem.CustomItemSelected += SaveAllCodeItem_CustomItemSelected;
             e.MenuItems.Insert(4, saveAllCodeItem);
 
             var customItem = this._webView.CoreWebView2.Environment.CreateContextMenuItem(
@@ -683,7 +683,7 @@ namespace MultiDocWebView
             exportFileForm.Show(this);
         }
 
-        private async void CustomItem_CustomItemSelected2(object sender, object e)
+        private async void SaveAllCodeItem_CustomItemSelected(object sender, object e)
         {
             var exportFileForm = new ExportFileForm();
             await exportFileForm.StartDownloadDeepSeekCodeAsync(false, WebView2);
