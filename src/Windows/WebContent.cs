@@ -313,7 +313,7 @@ namespace MultiDocWebView
             _ = InitializeWebViewSafeAsync();
         }
 
-        #region æAll Method
+        #region All Methods
 
         private void DebugEvent(string eventName, string extra = null)
         {
@@ -1078,7 +1078,7 @@ namespace MultiDocWebView
             }
         }
 
-        #endregion æAll Method
+        #endregion All Methods
 
         #region Setup Methods
 
