@@ -1491,8 +1491,6 @@ namespace MultiDocWebView
             DebugEvent("ProcessEvent", $"EventName={eventName}");
             if (_processModel != null)
             {
-                var token = _cancellationToken;
-
                 try
                 {
                     await ProcessSpecificEvents(_processModel, eventName, _cancellationToken);
@@ -1509,8 +1507,6 @@ namespace MultiDocWebView
             DebugEvent("ProcessNewWindowRequested", $"EventName={eventName} | TargetUrl={url}");
             if (_processModel != null)
             {
-                var token = _cancellationToken;
-
                 try
                 {
                     _processModel.Data["Url"] = url;
@@ -1529,8 +1525,6 @@ namespace MultiDocWebView
             DebugEvent("ProcessAIResponded", $"EventName={eventName}");
             if (_processModel != null)
             {
-                var token = _cancellationToken;
-
                 try
                 {
                     _processModel.Data["Url"] = url;
