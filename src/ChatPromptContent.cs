@@ -1487,12 +1487,12 @@ public class ChatPromptContent : ToolWindow
 
         if (isDefaultColor)
         {
-            stylishButtonSendAll.NormalBackColor = Color.FromArgb(0, 122, 204);
+            stylishButtonSendAll.NormalBackColor = defaultColor;
             stylishButtonSendAll.PressedBackColor = Color.FromArgb(0, 103, 173);
             stylishButtonSendAll.HoverBackColor = Color.FromArgb(28, 151, 234);
             stylishButtonSendAll.BorderColor = Color.FromArgb(0, 99, 179);
 
-            stylishButtonSendAllDropdown.NormalBackColor = Color.FromArgb(0, 122, 204);
+            stylishButtonSendAllDropdown.NormalBackColor = defaultColor;
             stylishButtonSendAllDropdown.PressedBackColor = Color.FromArgb(0, 103, 173);
             stylishButtonSendAllDropdown.HoverBackColor = Color.FromArgb(28, 151, 234);
             stylishButtonSendAllDropdown.BorderColor = Color.FromArgb(0, 99, 179);

@@ -51,7 +51,7 @@ namespace MultiDocWebView.UI.Forms
         {
             get
             {
-                return _type != default(AttachmentType) ? "File" : "Folder";
+                return _type != AttachmentType.Folder ? "File" : "Folder";
             }
         }
 

@@ -48,11 +48,11 @@ namespace MultiDocWebView
         {
             private static readonly Color Green = Color.FromArgb(26, 195, 139);
 
-            public override Color ToolStripDropDownBackground => Color.FromArgb(45, 45, 48);
+            public override Color ToolStripDropDownBackground => MenuBackColor;
 
-            public override Color ImageMarginGradientBegin => Color.FromArgb(45, 45, 48);
-            public override Color ImageMarginGradientMiddle => Color.FromArgb(45, 45, 48);
-            public override Color ImageMarginGradientEnd => Color.FromArgb(45, 45, 48);
+            public override Color ImageMarginGradientBegin => MenuBackColor;
+            public override Color ImageMarginGradientMiddle => MenuBackColor;
+            public override Color ImageMarginGradientEnd => MenuBackColor;
 
             public override Color MenuItemSelected => Green;
             public override Color MenuItemSelectedGradientBegin => Green;
@@ -63,8 +63,8 @@ namespace MultiDocWebView
             public override Color MenuItemPressedGradientBegin => Green;
             public override Color MenuItemPressedGradientEnd => Green;
 
-            public override Color SeparatorDark => Color.FromArgb(63, 63, 70);
-            public override Color SeparatorLight => Color.FromArgb(63, 63, 70);
+            public override Color SeparatorDark => SeparatorColor;
+            public override Color SeparatorLight => SeparatorColor;
         }
 
         public delegate void OnAIRespondedEventHandler(object sender, string text, string url, string message);
