@@ -1544,15 +1544,15 @@ public class ChatPromptContent : ToolWindow
 
     private void stylishButtonAttach_Click(object sender, EventArgs e)
     {
-        var bundlesForm = AttachmentsForm.Instance;
-        bundlesForm.Initialize(richTextBoxChat, IsChannelSwitchChecked);
-        if (!bundlesForm.Visible)
+        var attachmentsForm = AttachmentsForm.Instance;
+        attachmentsForm.Initialize(richTextBoxChat, IsChannelSwitchChecked);
+        if (!attachmentsForm.Visible)
         {
-            bundlesForm.Show(this);
+            attachmentsForm.Show(this);
         }
         else if (e != null)
         {
-            bundlesForm.Hide();
+            attachmentsForm.Hide();
         }
     }
 
@@ -1563,9 +1563,9 @@ public class ChatPromptContent : ToolWindow
             folderBrowser.Description = "Select Folder to Attach";
             if (folderBrowser.ShowDialog() == DialogResult.OK)
             {
-                var bundlesForm = AttachmentsForm.Instance;
-                bundlesForm.Show(this);
-                var paths = bundlesForm.AttachFolders;
+                var attachmentsForm = AttachmentsForm.Instance;
+                attachmentsForm.Show(this);
+                var paths = attachmentsForm.AttachFolders;
                 if (!paths.Contains(folderBrowser.SelectedPath))
                 {
                     paths.Add(folderBrowser.SelectedPath);
