@@ -26,11 +26,11 @@ namespace MultiDocWebView.UI.AttachManagerForms
     /// </summary>
     internal class FileAttachment
     {
-        private readonly WebView2 webView21;
+        private readonly WebView2 _webView;
 
         public FileAttachment(WebView2 webView)
         {
-            webView21 = webView;
+            _webView = webView;
         }
 
         // ------------------------------------------------------------------
@@ -185,7 +185,7 @@ namespace MultiDocWebView.UI.AttachManagerForms
   }
 })();
 ";
-            await webView21.CoreWebView2.ExecuteScriptAsync(script);
+            await _webView.CoreWebView2.ExecuteScriptAsync(script);
         }
 
 
@@ -286,7 +286,7 @@ try {
     return report('Error: ' + err.message);
 }
 })(); ";
-            await webView21.CoreWebView2.ExecuteScriptAsync(script);
+            await _webView.CoreWebView2.ExecuteScriptAsync(script);
         }
 
         // --- Drag-and-drop only ---
@@ -378,7 +378,7 @@ try {
                 return report('Error: ' + err.message);
             }
             })(); ";
-            await webView21.CoreWebView2.ExecuteScriptAsync(script);
+            await _webView.CoreWebView2.ExecuteScriptAsync(script);
         }
         // ------------------------------------------------------------------
         // Gemini approach: click + -> "Upload files" to reveal its hidden
@@ -504,7 +504,7 @@ try {
   }
 })();
 ";
-            await webView21.CoreWebView2.ExecuteScriptAsync(script);
+            await _webView.CoreWebView2.ExecuteScriptAsync(script);
         }
 
         // Builds the `const FILES = [ ... ];` header (base64 blobs only).
