@@ -1487,12 +1487,12 @@ public class ChatPromptContent : ToolWindow
 
         if (isDefaultColor)
         {
-            stylishButtonSendAll.NormalBackColor = Color.FromArgb(0, 122, 204);
+            stylishButtonSendAll.NormalBackColor = defaultColor;
             stylishButtonSendAll.PressedBackColor = Color.FromArgb(0, 103, 173);
             stylishButtonSendAll.HoverBackColor = Color.FromArgb(28, 151, 234);
             stylishButtonSendAll.BorderColor = Color.FromArgb(0, 99, 179);
 
-            stylishButtonSendAllDropdown.NormalBackColor = Color.FromArgb(0, 122, 204);
+            stylishButtonSendAllDropdown.NormalBackColor = defaultColor;
             stylishButtonSendAllDropdown.PressedBackColor = Color.FromArgb(0, 103, 173);
             stylishButtonSendAllDropdown.HoverBackColor = Color.FromArgb(28, 151, 234);
             stylishButtonSendAllDropdown.BorderColor = Color.FromArgb(0, 99, 179);
@@ -1544,15 +1544,15 @@ public class ChatPromptContent : ToolWindow
 
     private void stylishButtonAttach_Click(object sender, EventArgs e)
     {
-        var bundlesForm = AttachmentsForm.Instance;
-        bundlesForm.Initialize(richTextBoxChat, IsChannelSwitchChecked);
-        if (!bundlesForm.Visible)
+        var attachmentsForm = AttachmentsForm.Instance;
+        attachmentsForm.Initialize(richTextBoxChat, IsChannelSwitchChecked);
+        if (!attachmentsForm.Visible)
         {
-            bundlesForm.Show(this);
+            attachmentsForm.Show(this);
         }
         else if (e != null)
         {
-            bundlesForm.Hide();
+            attachmentsForm.Hide();
         }
     }
 
@@ -1563,9 +1563,9 @@ public class ChatPromptContent : ToolWindow
             folderBrowser.Description = "Select Folder to Attach";
             if (folderBrowser.ShowDialog() == DialogResult.OK)
             {
-                var bundlesForm = AttachmentsForm.Instance;
-                bundlesForm.Show(this);
-                var paths = bundlesForm.AttachFolders;
+                var attachmentsForm = AttachmentsForm.Instance;
+                attachmentsForm.Show(this);
+                var paths = attachmentsForm.AttachFolders;
                 if (!paths.Contains(folderBrowser.SelectedPath))
                 {
                     paths.Add(folderBrowser.SelectedPath);

@@ -48,11 +48,11 @@ namespace MultiDocWebView
         {
             private static readonly Color Green = Color.FromArgb(26, 195, 139);
 
-            public override Color ToolStripDropDownBackground => Color.FromArgb(45, 45, 48);
+            public override Color ToolStripDropDownBackground => MenuBackColor;
 
-            public override Color ImageMarginGradientBegin => Color.FromArgb(45, 45, 48);
-            public override Color ImageMarginGradientMiddle => Color.FromArgb(45, 45, 48);
-            public override Color ImageMarginGradientEnd => Color.FromArgb(45, 45, 48);
+            public override Color ImageMarginGradientBegin => MenuBackColor;
+            public override Color ImageMarginGradientMiddle => MenuBackColor;
+            public override Color ImageMarginGradientEnd => MenuBackColor;
 
             public override Color MenuItemSelected => Green;
             public override Color MenuItemSelectedGradientBegin => Green;
@@ -63,8 +63,8 @@ namespace MultiDocWebView
             public override Color MenuItemPressedGradientBegin => Green;
             public override Color MenuItemPressedGradientEnd => Green;
 
-            public override Color SeparatorDark => Color.FromArgb(63, 63, 70);
-            public override Color SeparatorLight => Color.FromArgb(63, 63, 70);
+            public override Color SeparatorDark => SeparatorColor;
+            public override Color SeparatorLight => SeparatorColor;
         }
 
         public delegate void OnAIRespondedEventHandler(object sender, string text, string url, string message);
@@ -307,13 +307,13 @@ namespace MultiDocWebView
             AttachButtonEvents();
             AttachMenuItemEvents();
             KeyPreview = true;
-            KeyDown += MainForm_KeyDown;
+            KeyDown += WebContent_KeyDown;
             VisibleChanged += WebContent_VisibleChanged;
 
             _ = InitializeWebViewSafeAsync();
         }
 
-        #region æAll Method
+        #region All Methods
 
         private void DebugEvent(string eventName, string extra = null)
         {
@@ -506,9 +506,9 @@ namespace MultiDocWebView
             }
         }
 
-        private void MainForm_KeyDown(object sender, KeyEventArgs e)
+        private void WebContent_KeyDown(object sender, KeyEventArgs e)
         {
-            DebugEvent("MainForm_KeyDown", $"Key={e.KeyCode}");
+            DebugEvent("WebContent_KeyDown", $"Key={e.KeyCode}");
             if (e.KeyCode == Keys.F4 && e.Control)
             {
                 Close();
@@ -664,7 +664,7 @@ namespace MultiDocWebView
                 null,
                 CoreWebView2ContextMenuItemKind.Command
             );
-            saveAllCodeItem.CustomItemSelected += CustomItem_CustomItemSelected2;
+            saveAllCodeItem.CustomItemSelected += SaveAllCodeItem_CustomItemSelected;
             e.MenuItems.Insert(4, saveAllCodeItem);
 
             var customItem = this._webView.CoreWebView2.Environment.CreateContextMenuItem(
@@ -678,16 +678,16 @@ namespace MultiDocWebView
 
         private async void CustomItem_CustomItemSelected(object sender, object e)
         {
-            var ef = new ExportFileForm();
-            await ef.StartDownloadDeepSeekCodeAsync(true, WebView2);
-            ef.Show(this);
+            var exportFileForm = new ExportFileForm();
+            await exportFileForm.StartDownloadDeepSeekCodeAsync(true, WebView2);
+            exportFileForm.Show(this);
         }
 
-        private async void CustomItem_CustomItemSelected2(object sender, object e)
+        private async void SaveAllCodeItem_CustomItemSelected(object sender, object e)
         {
-            var ef = new ExportFileForm();
-            await ef.StartDownloadDeepSeekCodeAsync(false, WebView2);
-            ef.Show(this);
+            var exportFileForm = new ExportFileForm();
+            await exportFileForm.StartDownloadDeepSeekCodeAsync(false, WebView2);
+            exportFileForm.Show(this);
         }
 
         private void RemoveMenuItemByName(IList<CoreWebView2ContextMenuItem> menuItems, string nameToRemove)
@@ -796,10 +796,10 @@ namespace MultiDocWebView
             DebugEvent("CoreWebView2_WebMessageReceived");
             try
             {
-                var cwv = sender as CoreWebView2;
+                var coreWebView = sender as CoreWebView2;
 
-                var json = JsonConvert.DeserializeObject<AIChatMessage>(e.WebMessageAsJson);
-                switch (json.type)
+                var message = JsonConvert.DeserializeObject<AIChatMessage>(e.WebMessageAsJson);
+                switch (message.type)
                 {
                     case "SendAll":
                         await ProcessEvent("WebMessageReceived");
@@ -810,7 +810,7 @@ namespace MultiDocWebView
                         break;
                 }
 
-                var result = await AIResponded_WebMessageReceived(cwv, e);
+                var result = await AIResponded_WebMessageReceived(coreWebView, e);
 
                 if (!string.IsNullOrEmpty(result))
                 {
@@ -1078,7 +1078,7 @@ namespace MultiDocWebView
             }
         }
 
-        #endregion æAll Method
+        #endregion All Methods
 
         #region Setup Methods
 
@@ -1491,8 +1491,6 @@ namespace MultiDocWebView
             DebugEvent("ProcessEvent", $"EventName={eventName}");
             if (_processModel != null)
             {
-                var token = _cancellationToken;
-
                 try
                 {
                     await ProcessSpecificEvents(_processModel, eventName, _cancellationToken);
@@ -1509,8 +1507,6 @@ namespace MultiDocWebView
             DebugEvent("ProcessNewWindowRequested", $"EventName={eventName} | TargetUrl={url}");
             if (_processModel != null)
             {
-                var token = _cancellationToken;
-
                 try
                 {
                     _processModel.Data["Url"] = url;
@@ -1529,8 +1525,6 @@ namespace MultiDocWebView
             DebugEvent("ProcessAIResponded", $"EventName={eventName}");
             if (_processModel != null)
             {
-                var token = _cancellationToken;
-
                 try
                 {
                     _processModel.Data["Url"] = url;
@@ -1706,16 +1700,16 @@ namespace MultiDocWebView
 
         private async void downloadLastChatFilesStripMenuItem_Click(object sender, EventArgs e)
         {
-            var ef = new ExportFileForm();
-            await ef.StartDownloadDeepSeekCodeAsync(true, WebView2);
-            ef.Show(this);
+            var exportFileForm = new ExportFileForm();
+            await exportFileForm.StartDownloadDeepSeekCodeAsync(true, WebView2);
+            exportFileForm.Show(this);
         }
 
         private async void downloadAllCodeFilesToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            var ef = new ExportFileForm();
-            await ef.StartDownloadDeepSeekCodeAsync(false, WebView2);
-            ef.Show(this);
+            var exportFileForm = new ExportFileForm();
+            await exportFileForm.StartDownloadDeepSeekCodeAsync(false, WebView2);
+            exportFileForm.Show(this);
         }
 
         private void buttonBookmark_Click(object sender, EventArgs e)
