@@ -1454,9 +1454,9 @@ namespace MultiDocWebView
                 this.WriteOutput(result.ErrorMessage + "\n", Color.Orange);
                 throw;
             }
-            catch (TargetInvocationException tiex)
+            catch (TargetInvocationException invocationEx)
             {
-                var innerEx = tiex.InnerException ?? tiex;
+                var innerEx = invocationEx.InnerException ?? invocationEx;
                 result.ErrorMessage = $"Plugin execution failed: {innerEx.GetType().Name}: {innerEx.Message}";
                 this.WriteOutput(result.ErrorMessage + "\n", Color.Red);
 
@@ -1600,8 +1600,8 @@ namespace MultiDocWebView
         protected override string GetPersistString()
         {
             var data = this.GetData();
-            string data_string = JsonConvert.SerializeObject(data);
-            return this.GetType().FullName + "|" + data_string;
+            string jsonString = JsonConvert.SerializeObject(data);
+            return this.GetType().FullName + "|" + jsonString;
         }
 
         private void ConsoleContent_Load(object sender, EventArgs e)
