@@ -98,7 +98,7 @@ namespace MultiDocWebView.UI.Forms
             UpdateButtonStates();
         }
 
-        private void PopulateComboBox()
+        private void CollectExistingTags()
         {
             var distinctTags = programs
                 .Where(p => !string.IsNullOrEmpty(p.TagName))
@@ -115,7 +115,7 @@ namespace MultiDocWebView.UI.Forms
             try
             {
                 programs = GlobalVariable.LoadPrograms();
-                PopulateComboBox();
+                CollectExistingTags();
             }
             catch (Exception ex)
             {
@@ -249,7 +249,7 @@ namespace MultiDocWebView.UI.Forms
                 if (program != null)
                 {
                     programs.Add(program);
-                    PopulateComboBox();
+                    CollectExistingTags();
                     if (!string.IsNullOrEmpty(program.TagName))
                     {
                         existingTags.Add(program.TagName);
@@ -276,7 +276,7 @@ namespace MultiDocWebView.UI.Forms
                         // Get the current index in the programs list
                         int currentIndex = programs.IndexOf(selectedProgram);
                         programs[currentIndex] = editedProgram;
-                        PopulateComboBox();
+                        CollectExistingTags();
                         if (!string.IsNullOrEmpty(editedProgram.TagName))
                         {
                             existingTags.Add(editedProgram.TagName);
@@ -303,7 +303,7 @@ namespace MultiDocWebView.UI.Forms
                     "Confirm Delete", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
                     programs.Remove(program);
-                    PopulateComboBox();
+                    CollectExistingTags();
                     SavePrograms();
                     RefreshListView();
                 }
