@@ -153,7 +153,7 @@ namespace MultiDocWebView
                 switch (changeType)
                 {
                     case WatcherChangeTypes.Created:
-                        HandleCreated(newPath);
+                        HandlePathCreated(newPath);
                         break;
                     case WatcherChangeTypes.Deleted:
                         HandleDeleted(oldPath);
@@ -208,7 +208,7 @@ namespace MultiDocWebView
             }
         }
 
-        private void HandleCreated(string path)
+        private void HandlePathCreated(string path)
         {
             System.Threading.Thread.Sleep(50);
 
