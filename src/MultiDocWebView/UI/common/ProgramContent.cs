@@ -156,7 +156,6 @@ namespace MultiDocWebView
                         instance = Activator.CreateInstance(targetType);
                     }
 
-                    var parameters = method.GetParameters();
                     object[] args = new object[0];
 
                     // Invoke with no parameters
