@@ -304,18 +304,18 @@ namespace ApplicationClasses
         {
             
 
-            List<UI.BookmarkForms.BookmarkModel> bookmaks = new List<UI.BookmarkForms.BookmarkModel>();
+            List<UI.BookmarkForms.BookmarkModel> bookmarks = new List<UI.BookmarkForms.BookmarkModel>();
 
             try
             {
-                bookmaks = ClassToJsonHelper.LoadFromFile<List<UI.BookmarkForms.BookmarkModel>>(BRIRIBEXBookmarkFile);
+                bookmarks = ClassToJsonHelper.LoadFromFile<List<UI.BookmarkForms.BookmarkModel>>(BRIRIBEXBookmarkFile);
             }
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine("Error LoadBookmarks: " + ex.Message);
-                bookmaks = new List<UI.BookmarkForms.BookmarkModel>();
+                bookmarks = new List<UI.BookmarkForms.BookmarkModel>();
             }
-            return bookmaks;
+            return bookmarks;
         }
 
 
@@ -338,7 +338,7 @@ namespace ApplicationClasses
             }
         }
 
-        public static bool SavePrograms(List<UI.ProgramForms.ProgramModel> porgrams)
+        public static bool SavePrograms(List<UI.ProgramForms.ProgramModel> programs)
         {
             try
             {
@@ -347,7 +347,7 @@ namespace ApplicationClasses
                 {
                     Directory.CreateDirectory(directory);
                 }
-                ClassToJsonHelper.SaveToFile(BRIRIBEXProgramFile, porgrams);
+                ClassToJsonHelper.SaveToFile(BRIRIBEXProgramFile, programs);
                 return true;
             }
             catch (Exception ex)
