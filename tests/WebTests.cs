@@ -514,7 +514,7 @@ namespace BRIRIBEX.Tests
             Ui.Run(() =>
             {
                 foreach (var (dir, script) in new[] { (GlobalVariable.CustomWebScriptInitEventDir, "/*INIT*/"),
-                    (GlobalVariable.CustomWebScriptPretEventDir, "/*PRE*/"), (GlobalVariable.CustomWebScriptPostEventDir, "/*POST*/") })
+                    (GlobalVariable.CustomWebScriptPreEventDir, "/*PRE*/"), (GlobalVariable.CustomWebScriptPostEventDir, "/*POST*/") })
                 {
                     Directory.CreateDirectory(dir);
                     File.WriteAllText(Path.Combine(dir, "s.js"), script);

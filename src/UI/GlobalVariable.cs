@@ -90,7 +90,7 @@ namespace ApplicationClasses
         public static string DefaultScriptsDir { get; } = Path.Combine(AppFolder(), "Scripts");
         public static string CustomScriptDir { get; } = Path.Combine(AppFolder(), "CustomScripts");
         public static string CustomWebScriptPostEventDir { get; } = Path.Combine(AppFolder(), "CustomWebScripts", "PostEvent");
-        public static string CustomWebScriptPretEventDir { get; } = Path.Combine(AppFolder(), "CustomWebScripts", "PreEvent");
+        public static string CustomWebScriptPreEventDir { get; } = Path.Combine(AppFolder(), "CustomWebScripts", "PreEvent");
         public static string CustomWebScriptInitEventDir { get; } = Path.Combine(AppFolder(), "CustomWebScripts", "InitEvent");
         public static ConfigurationModel UserData { get; set; }
         public static CalraVoApp.ApiResponse LoginData { get; internal set; }

@@ -723,7 +723,7 @@ namespace MultiDocWebView
 
                 SetRefreshButtonState(true);
 
-                var scripts = GetScriptsCached(GlobalVariable.CustomWebScriptPretEventDir);
+                var scripts = GetScriptsCached(GlobalVariable.CustomWebScriptPreEventDir);
                 foreach (var js in scripts)
                 {
                     try
