@@ -180,7 +180,7 @@ namespace MultiDocWebView.UI.Components
         {
             ITextServices ts = null;
 
-            nint result = SendMessage(new HandleRef(rtb, rtb.Handle), EM_GETOLEINTERFACE, IntPtr.Zero, out ts);
+            SendMessage(new HandleRef(rtb, rtb.Handle), EM_GETOLEINTERFACE, IntPtr.Zero, out ts);
             if (ts == null) return;
             ts.OnTxPropertyBitsChange(TXTBIT.ALLOWBEEP, beepOn ? -1 : 0);
 

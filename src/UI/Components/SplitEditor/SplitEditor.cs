@@ -115,15 +115,13 @@ namespace MultiDocWebView.UI.Components.SplitEditor
         /// </summary>
         private PlainTextRichTextBox CreateNewEditor()
         {
-            var editor = new PlainTextRichTextBox
+            return new PlainTextRichTextBox
             {
                 Dock = DockStyle.Fill,
                 BorderStyle = BorderStyle.FixedSingle,
                 // Set the shared context menu
                 ContextMenuStrip = this.editorContextMenuStrip
             };
-
-            return editor;
         }
 
         /// <summary>
