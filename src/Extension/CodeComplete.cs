@@ -13,7 +13,7 @@ public class RichTextBoxCodeCompleteExtension
 {
     private CodeCompletePopupForm _codeCompletePopupForm;
     private RichTextBox _richTextBox;  // 添加一个字段来存储 RichTextBox 的引用
-    private int _lastTextLength = 0;  // 新增字段
+    private int _lastTextLength = 0;
 
     public RichTextBoxCodeCompleteExtension(RichTextBox richTextBox)
     {
