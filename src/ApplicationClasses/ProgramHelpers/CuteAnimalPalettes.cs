@@ -257,7 +257,7 @@ namespace MultiDocWebView.ApplicationClasses.ProgramHelpers
             Color fur        = ColorUtil.FromHsl(hue, sat, lig);
             Color furShade   = ColorUtil.FromHsl(hue, sat + 0.05, lig - 0.16);
             Color furLight   = ColorUtil.FromHsl(hue, sat - 0.20, Math.Min(0.94, lig + 0.22));
-            Color innerHue   = ColorUtil.FromHsl((hue + 330.0) % 360.0, 0.55, 0.80);
+            Color innerEar   = ColorUtil.FromHsl((hue + 330.0) % 360.0, 0.55, 0.80);
             Color cheek      = ColorUtil.FromHsl(350.0, 0.78, 0.78);
             Color accent     = ColorUtil.FromHsl((hue + 40.0) % 360.0, 0.68, 0.62);
             Color bg         = ColorUtil.FromHsl(hue, 0.40, 0.95);
@@ -271,7 +271,7 @@ namespace MultiDocWebView.ApplicationClasses.ProgramHelpers
                 Fur      = fur,
                 FurShade = furShade,
                 FurLight = furLight,
-                InnerEar = innerHue,
+                InnerEar = innerEar,
                 Cheek    = cheek,
                 Nose     = nose,
                 Eye      = eye,
