@@ -107,8 +107,7 @@ namespace WinformsUI.TitleBar
 
             // Just under the caret
             var caret = _richTextBox.GetPositionFromCharIndex(_richTextBox.SelectionStart);
-            var screen = _richTextBox.PointToScreen(new Point(caret.X, caret.Y + _richTextBox.Font.Height + 2));
-            Location = screen;
+            Location = _richTextBox.PointToScreen(new Point(caret.X, caret.Y + _richTextBox.Font.Height + 2));
 
             if (!Visible)
             {
