@@ -30,7 +30,7 @@ namespace MultiDocWebView.UI.Forms
             UpdateButtonStates();
         }
 
-        private void PopulateComboBox()
+        private void CollectExistingTags()
         {
             existingTags = new HashSet<string>(chatPrompts.Where(p => !string.IsNullOrEmpty(p.TagName)).Select(p => p.TagName).Distinct().OrderBy(x => x));
         }
@@ -41,7 +41,7 @@ namespace MultiDocWebView.UI.Forms
             try
             {
                 chatPrompts = GlobalVariable.LoadChatPrompts();
-                PopulateComboBox();
+                CollectExistingTags();
             }
             catch (Exception ex)
             {
@@ -175,7 +175,7 @@ namespace MultiDocWebView.UI.Forms
                 if (result == DialogResult.Yes)
                 {
                     chatPrompts.Remove(selectedPrompt);
-                    PopulateComboBox();
+                    CollectExistingTags();
                     SaveChatPrompts();
                     RefreshListView();
                 }
